@@ -3,6 +3,11 @@ using System.Runtime.InteropServices;
 
 namespace LanroVel.Devices.COM
 {
+    /// <summary>
+    /// The callback that CH341PT.DLL calls when a CH341 port is plugged in or pulled out.
+    /// </summary>
+    public delegate void CH341PT_NOTIFY_ROUTINE(int iDevIndexAndEvent);
+
     class CH340
     {
         /// <summary>
