@@ -1,4 +1,6 @@
 using System;
+using System.Windows.Forms;
+using LanroVel.Models;
 using LanroVel.Utils;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
@@ -62,6 +64,58 @@ namespace LanroVel.Consts
             TimeSpan ts = TimeSpan.FromSeconds(seconds);
             string text = T._("{0}天{1}小时{2}分钟", (int)ts.TotalDays, ts.Hours, ts.Minutes);
             return withSeconds ? text + T._("{0}秒", ts.Seconds) : text;
+        }
+
+        /// <summary>
+        /// The markers stored in an alarm limit slot that is switched off, the same for every
+        /// model.
+        /// </summary>
+        public static float UnsedUpperSensor1(Parameters p)
+        {
+            return 999.9f;
+        }
+
+        public static float UnsedLowerSensor1(Parameters p)
+        {
+            return -999.9f;
+        }
+
+        public static float UnsedUpperSensor2(Parameters p)
+        {
+            return 200f;
+        }
+
+        public static float UnsedLowerSensor2(Parameters p)
+        {
+            return -200f;
+        }
+
+        /// <summary>
+        /// The limit typed in a box, or the slot's off marker when the box is empty.
+        /// </summary>
+        public static float UpperTempTxtToSingle(Control box, Parameters p)
+        {
+            return box.Text == string.Empty ? UnsedUpperSensor1(p) : Convert.ToSingle(box.Text);
+        }
+
+        public static float LowerTempTxtToSingle(Control box, Parameters p)
+        {
+            return box.Text == string.Empty ? UnsedLowerSensor1(p) : Convert.ToSingle(box.Text);
+        }
+
+        public static float UpperHumiTxtToSingle(Control box, Parameters p)
+        {
+            return box.Text == string.Empty ? UnsedUpperSensor2(p) : Convert.ToSingle(box.Text);
+        }
+
+        public static float LowerHumiTxtToSingle(Control box, Parameters p)
+        {
+            return box.Text == string.Empty ? UnsedLowerSensor2(p) : Convert.ToSingle(box.Text);
+        }
+
+        public static bool ContainProperty(object o, string name)
+        {
+            return o.GetType().GetProperty(name) != null;
         }
     }
 }
