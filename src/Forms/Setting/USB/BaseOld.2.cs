@@ -2,12 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.Drawing;
 using System.Windows.Forms;
-using LanroVel.Components;
 using LanroVel.Consts;
-using LanroVel.Enums;
-using LanroVel.Extensions;
 using LanroVel.Models;
-using LanroVel.Tools;
 using LanroVel.Utils;
 
 namespace LanroVel.Forms.Setting.USB
@@ -363,7 +359,7 @@ namespace LanroVel.Forms.Setting.USB
                                     chkTempAlarmH1.Checked = true;
                                     txtTempAlarmValueH1.Text = p.UpperLimitTempValue[i].ToString(Default.OneDecimalPoint);
                                     cbxTempAlarmH1.Text = p.AlarmTypeUpperTempDesc[i];
-                                    //设备是按小时计温，所以要转换成10分钟
+                                    //设备以10秒为单位计延时，界面以秒显示
                                     adbTempAlarmDelayH1.Value = p.AlarmDelayUpperTempValue[i] * 10;
                                     break;
                                 case 1:
@@ -576,7 +572,7 @@ namespace LanroVel.Forms.Setting.USB
                 lcbxProbeMode.Caption = T._("传感器类型");
                 lcbxTempUnit.Caption = T._("温度单位");
                 lcbxLanguage.Caption = T._("PDF 语言");
-                lcbxTimeZone.Caption = T._("时区") + " (" + T._("电脑时区:") + TimeZoneInfo.Local.DisplayName.Substring(TimeZoneInfo.Local.DisplayName.IndexOf("(") + 1, TimeZoneInfo.Local.DisplayName.IndexOf(")") - 1) + ")";
+                lcbxTimeZone.Caption = T._("时区") + " (" + T._("电脑时区:") + Parameters.GetTimeZoneValueOrDSC(1, ((int)TimeZoneInfo.Local.BaseUtcOffset.TotalMinutes).ToString()) + ")";
                 ludRegulateSensor1.Caption = T._("校正") + " (" + Public.Sensor1Name + ")";
                 lableProcessBar1.Caption = T._("设备电量");
                 lcbxAllowCycle.Caption = T._("循环存储");

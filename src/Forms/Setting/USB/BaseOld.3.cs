@@ -1,18 +1,10 @@
 using System;
 using System.Windows.Forms;
-using NLog;
 using LanroVel.Consts;
 using LanroVel.Utils;
 using LanroVel.Models;
-using LanroVel.Data;
-using LanroVel.Controllers;
-using LanroVel.Controllers.Usb;
-using LanroVel.Controllers.Usb.Parameters.Controls;
 using LanroVel.Forms;
-using LanroVel.Controllers.Usb.Devices.CommProtocol;
-using LanroVel.Controllers.Usb.DeviceType;
 using System.Runtime.InteropServices;
-using LanroVel.Models.Language;
 using Message = LanroVel.Utils.Message;
 
 namespace LanroVel.Forms.Setting.USB
@@ -297,7 +289,7 @@ namespace LanroVel.Forms.Setting.USB
 
                 Parameters.SetAlarmType(Parameters.AlarmTypeUpperTempValue, 0, cbxTempAlarmH1.Text);
                 Parameters.UpperLimitTempValue[0] = Convert.ToSingle(txtTempAlarmValueH1.Text);
-                Parameters.AlarmDelayUpperTempValue[0] = adbTempAlarmDelayH1.Value;
+                Parameters.AlarmDelayUpperTempValue[0] = adbTempAlarmDelayH1.Value / 10;
             }
             else
             {
@@ -328,11 +320,11 @@ namespace LanroVel.Forms.Setting.USB
 
                 Parameters.SetAlarmType(Parameters.AlarmTypeUpperTempValue, 1, cbxTempAlarmH2.Text);
                 Parameters.UpperLimitTempValue[1] = Convert.ToSingle(txtTempAlarmValueH2.Text);
-                Parameters.AlarmDelayUpperTempValue[1] = adbTempAlarmDelayH2.Value;
+                Parameters.AlarmDelayUpperTempValue[1] = adbTempAlarmDelayH2.Value / 10;
             }
             else
             {
-                Parameters.UpperLimitTempValue[1] = Public.UnsedUpperSensor2(Parameters);
+                Parameters.UpperLimitTempValue[1] = Public.UnsedUpperSensor1(Parameters);
             }
             //温度报警H3
             if (chkTempAlarmH3.Checked)
@@ -354,7 +346,7 @@ namespace LanroVel.Forms.Setting.USB
 
                 Parameters.SetAlarmType(Parameters.AlarmTypeUpperTempValue, 2, cbxTempAlarmH3.Text);
                 Parameters.UpperLimitTempValue[2] = Convert.ToSingle(txtTempAlarmValueH3.Text);
-                Parameters.AlarmDelayUpperTempValue[2] = adbTempAlarmDelayH3.Value;
+                Parameters.AlarmDelayUpperTempValue[2] = adbTempAlarmDelayH3.Value / 10;
             }
             else
             {
@@ -372,7 +364,7 @@ namespace LanroVel.Forms.Setting.USB
 
                 Parameters.SetAlarmType(Parameters.AlarmTypeLowerTempValue, 0, cbxTempAlarmL1.Text);
                 Parameters.LowerLimitTempValue[0] = Convert.ToSingle(txtTempAlarmValueL1.Text);
-                Parameters.AlarmDelayLowerTempValue[0] = adbTempAlarmDelayL1.Value;
+                Parameters.AlarmDelayLowerTempValue[0] = adbTempAlarmDelayL1.Value / 10;
             }
             else
             {
@@ -398,11 +390,11 @@ namespace LanroVel.Forms.Setting.USB
 
                 Parameters.SetAlarmType(Parameters.AlarmTypeLowerTempValue, 1, cbxTempAlarmL2.Text);
                 Parameters.LowerLimitTempValue[1] = Convert.ToSingle(txtTempAlarmValueL2.Text);
-                Parameters.AlarmDelayLowerTempValue[1] = adbTempAlarmDelayL2.Value;
+                Parameters.AlarmDelayLowerTempValue[1] = adbTempAlarmDelayL2.Value / 10;
             }
             else
             {
-                Parameters.LowerLimitTempValue[1] = Public.UnsedLowerSensor2(Parameters);
+                Parameters.LowerLimitTempValue[1] = Public.UnsedLowerSensor1(Parameters);
             }
 
             /**********************************************SL系列温湿度报警***************************************************/
@@ -418,7 +410,7 @@ namespace LanroVel.Forms.Setting.USB
 
                 Parameters.SetAlarmType(Parameters.AlarmTypeUpperHumiValue, 0, cbxHumiAlarmH1.Text);
                 Parameters.UpperLimitHumiValue[0] = Convert.ToSingle(txtHumiAlarmValueH1.Text);
-                Parameters.AlarmDelayUpperHumiValue[0] = adbHumiAlarmDelayH1.Value;
+                Parameters.AlarmDelayUpperHumiValue[0] = adbHumiAlarmDelayH1.Value / 10;
             }
             else
             {
@@ -436,7 +428,7 @@ namespace LanroVel.Forms.Setting.USB
 
                 Parameters.SetAlarmType(Parameters.AlarmTypeLowerHumiValue, 0, cbxHumiAlarmL1.Text);
                 Parameters.LowerLimitHumiValue[0] = Convert.ToSingle(txtHumiAlarmValueL1.Text);
-                Parameters.AlarmDelayLowerHumiValue[0] = adbHumiAlarmDelayL1.Value;
+                Parameters.AlarmDelayLowerHumiValue[0] = adbHumiAlarmDelayL1.Value / 10;
             }
             else
             {

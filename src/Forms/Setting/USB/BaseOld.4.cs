@@ -2,10 +2,10 @@ using LanroVel.Consts;
 using LanroVel.Controls;
 using LanroVel.Models;
 using LanroVel.Utils;
-using RCP.Controls;
 using System;
 using System.Text;
 using System.Windows.Forms;
+using Message = LanroVel.Utils.Message;
 
 namespace LanroVel.Forms.Setting.USB
 {
@@ -438,17 +438,17 @@ namespace LanroVel.Forms.Setting.USB
             ecfg.SetAlarmType(ecfg.AlarmTypeLowerHumiValue, 0, cbxHumiAlarmL1.Text);
 
             //温度上限报警延迟时间
-            ecfg.AlarmDelayUpperTempValue[2] = adbTempAlarmDelayH3.Value;
-            // Delay values come straight from the delay controls, without conversion.
-            ecfg.AlarmDelayUpperTempValue[1] = adbTempAlarmDelayH2.Value;
-            ecfg.AlarmDelayUpperTempValue[0] = adbTempAlarmDelayH1.Value;
+            ecfg.AlarmDelayUpperTempValue[2] = adbTempAlarmDelayH3.Value / 10;
+            // The delay boxes show seconds; the template keeps steps of 10 seconds, as the logger does.
+            ecfg.AlarmDelayUpperTempValue[1] = adbTempAlarmDelayH2.Value / 10;
+            ecfg.AlarmDelayUpperTempValue[0] = adbTempAlarmDelayH1.Value / 10;
             //温度下限报警延迟时间
-            ecfg.AlarmDelayLowerTempValue[0] = adbTempAlarmDelayL1.Value;
-            ecfg.AlarmDelayLowerTempValue[1] = adbTempAlarmDelayL2.Value;
+            ecfg.AlarmDelayLowerTempValue[0] = adbTempAlarmDelayL1.Value / 10;
+            ecfg.AlarmDelayLowerTempValue[1] = adbTempAlarmDelayL2.Value / 10;
             //湿度上限报警延迟时间
-            ecfg.AlarmDelayUpperHumiValue[0] = adbHumiAlarmDelayH1.Value;
+            ecfg.AlarmDelayUpperHumiValue[0] = adbHumiAlarmDelayH1.Value / 10;
             //湿度下限报警延迟时间
-            ecfg.AlarmDelayLowerHumiValue[0] = adbHumiAlarmDelayL1.Value;
+            ecfg.AlarmDelayLowerHumiValue[0] = adbHumiAlarmDelayL1.Value / 10;
 
             // Selection-index fields such as probe type may be -1 when a combo box has no
             // selection.

@@ -1,12 +1,9 @@
 using LanroVel.Consts;
 using LanroVel.Models;
-using RCP.Controls;
 using System;
 using System.Linq;
 using System.Windows.Forms;
 using LanroVel.Utils;
-using LanroVel.Forms.Logger.FFCup;
-using MarkControl;
 using LanroVel.Controls;
 
 namespace LanroVel.Forms.Setting.USB
@@ -204,7 +201,7 @@ namespace LanroVel.Forms.Setting.USB
             DateTime datetime = new DateTime();
             // The universal start time is turned into local time for the selected zone. The zone
             // value is looked up by its text and must parse as an Int32.
-            this.Parameters.UTCToLocalTime(Convert.ToInt32(this.Parameters.GetTimeZoneValueOrDSC(0, this.lcbxTimeZone.Text)), this.Parameters.TimingStartUniversal, ref datetime);
+            this.Parameters.UTCToLocalTime(Convert.ToInt32(this.Parameters.GetTimeZoneValueOrDSC(0, this.lcbxTimeZone.Text)), this.Parameters.TimingStartUniversal, out datetime);
             dtpTimingStart.Value = datetime;
         }
 

@@ -1,8 +1,6 @@
-using LanroVel.Common;
 using LanroVel.Consts;
 using LanroVel.Controls;
 using LanroVel.Models;
-using RCP.Controls;
 using System;
 using System.Windows.Forms;
 
