@@ -1,6 +1,10 @@
+using System;
 using System.Drawing;
 using System.Windows.Forms;
 using LanroVel.Consts;
+using LanroVel.Forms;
+using LanroVel.Forms.FDA;
+using LanroVel.Forms.FDA.User;
 using Message = LanroVel.Utils.Message;
 
 namespace LanroVel
@@ -17,6 +21,20 @@ namespace LanroVel
         {
             InitializeComponent();
             Text = T._("温湿度记录仪管理软件");
+            if (Public.LoginUser != null && Public.LoginUser.IsAdmin())
+            {
+                AddButton(T._("用户管理"), (s, e) => ShowPage(new Manage()));
+                AddButton(T._("安全策略"), (s, e) => ShowPage(new SecurityPolicy()));
+            }
+            AddButton(T._("设置"), (s, e) => new Config().ShowDialog(this));
+        }
+
+        private FFUI.FFButton AddButton(string text, EventHandler click)
+        {
+            var button = new FFUI.FFButton { Text = text, AutoSize = true, MinimumSize = new Size(90, 30) };
+            button.Click += click;
+            pnlButtons.Controls.Add(button);
+            return button;
         }
 
         /// <summary>

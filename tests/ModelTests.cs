@@ -8,7 +8,7 @@ using Record = LanroVel.Models.Record;
 
 namespace Tests
 {
-    public class ModelTests
+    public class ModelTests : UiTest
     {
         private static readonly DateTime T0 = new DateTime(2024, 3, 1, 8, 0, 0);
 

@@ -1,6 +1,5 @@
 using System;
 using System.IO;
-using System.Reflection;
 using System.Windows.Forms;
 using LanroVel;
 using LanroVel.Consts;
@@ -12,7 +11,7 @@ using Xunit;
 
 namespace Tests
 {
-    public class SettingsPageTests
+    public class SettingsPageTests : UiTest
     {
         /// <summary>
         /// The settings of a logger of a model, as a logger in standby would report them: H1 30,
@@ -51,19 +50,12 @@ namespace Tests
         /// </summary>
         public static BaseOld Open(USBParameters p)
         {
-            var page = (BaseOld)Activator.CreateInstance(typeof(BaseOld).Assembly.GetType("LanroVel.Forms.Setting.USB." + p.ModelDesc), p);
-            var host = new Form { ClientSize = new System.Drawing.Size(1000, 640) };
-            page.Dock = DockStyle.Fill;
-            host.Controls.Add(page);
-            host.Show();
-            page.Show();
-            Application.DoEvents();
-            return page;
+            return Ui.Open((BaseOld)Activator.CreateInstance(typeof(BaseOld).Assembly.GetType("LanroVel.Forms.Setting.USB." + p.ModelDesc), p));
         }
 
-        public static T Field<T>(BaseOld page, string name)
+        private static T Field<T>(BaseOld page, string name)
         {
-            return (T)typeof(BaseOld).GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(page);
+            return Ui.Field<T>(page, name);
         }
 
         /// <summary>
@@ -86,8 +78,7 @@ namespace Tests
                 var page = Open(Logger(model.Desc));
                 Assert.Equal("AB12345678", Field<LabelTextBoxSerial>(page, "lboxSerialId").Value);
                 Assert.Equal("UTC+08:00", Field<LabelComboBox>(page, "lcbxTimeZone").Text);
-                page.Parent.Dispose();
-            }
+                }
         }
 
         [Fact]
@@ -105,8 +96,7 @@ namespace Tests
                     Assert.Equal(new[] { T._("保存参数将清空已记录数据，是否继续？") }, dialogs.Texts);
                     Assert.Equal(loaded, JsonConvert.SerializeObject(raised));
                 }
-                page.Parent.Dispose();
-            }
+                }
         }
 
         [Fact]
@@ -127,7 +117,6 @@ namespace Tests
                 Assert.Equal(new[] { 3, 12, 0 }, raised.AlarmDelayUpperTempValue);
                 Assert.Equal("UTC-03:30", raised.TimeZoneDesc);
             }
-            page.Parent.Dispose();
         }
 
         /// <summary>
@@ -157,8 +146,7 @@ namespace Tests
                     Assert.Null(Save(page, dialogs));
                     Assert.Equal(c.message, dialogs.Texts[dialogs.Texts.Count - 1]);
                 }
-                page.Parent.Dispose();
-            }
+                }
         }
 
         [Fact]
@@ -171,7 +159,6 @@ namespace Tests
             delay.Value = Public.GetDateTimeBySeconds(13 * 3600);
 
             Assert.Equal(Public.GetDateTimeBySeconds(12 * 3600), delay.Value);
-            page.Parent.Dispose();
         }
 
         [Fact]
@@ -202,7 +189,6 @@ namespace Tests
             Assert.Equal(90, Field<AlarmDelayBoxHms>(page, "adbTempAlarmDelayH1").Value);
             Assert.Equal("Trip one", Field<LabelTextBox>(page, "lboxTravelDesc").Value);
             Assert.Equal(File.ReadAllText(file).Trim(), new ParameterTemplate().TextEncrypt(new ParameterTemplate().CreateXML(page.decodeEcfg(file)), "ecfg"));
-            page.Parent.Dispose();
         }
     }
 }

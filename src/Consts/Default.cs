@@ -39,6 +39,11 @@ namespace LanroVel.Consts
         public static bool ExitAppNoConfirm;
 
         /// <summary>
+        /// The security policy in force, read at start.
+        /// </summary>
+        public static Conf.SecurityPolicy SecurityPolicy = Conf.SecurityPolicy.Default();
+
+        /// <summary>
         /// True while the idle-lock message filter is installed.
         /// </summary>
         public static bool IsHookSystemMessage;

@@ -18,6 +18,11 @@ namespace LanroVel.Consts
         public static bool IsDownloadShadowData;
 
         /// <summary>
+        /// The logged-in user (FDA module).
+        /// </summary>
+        public static User LoginUser;
+
+        /// <summary>
         /// The temperature unit shown, °C or °F.
         /// </summary>
         public static string TempUnit = "°C";

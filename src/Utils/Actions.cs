@@ -8,6 +8,8 @@ namespace LanroVel.Utils
         public const string CONFIGURE_DEVICE = "CONFIGURE_DEVICE";
         public const string SIGN_DATA = "SIGN_DATA";
         public const string CHANGE_SECURITY_POLICY = "CHANGE_SECURITY_POLICY";
+        public const string ADD_USER = "ADD_USER";
+        public const string UPDATE_USER = "UPDATE_USER";
         public const string LOCK_USER = "LOCK_USER";
         public const string UNLOCK_USER = "UNLOCK_USER";
         public const string CHANGE_PASSWORD = "CHANGE_PASSWORD";

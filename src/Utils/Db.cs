@@ -1,6 +1,11 @@
 using System;
+using System.Collections.Generic;
 using System.Data.SQLite;
 using System.IO;
+using System.Security.Cryptography;
+using System.Text;
+using LanroVel.Consts;
+using LanroVel.Models;
 
 namespace LanroVel.Utils
 {
@@ -13,7 +18,8 @@ namespace LanroVel.Utils
 
         private const string Schema = @"
 CREATE TABLE IF NOT EXISTS config (key TEXT PRIMARY KEY, value TEXT);
-CREATE TABLE IF NOT EXISTS logs (id INTEGER PRIMARY KEY AUTOINCREMENT, created_at TEXT, username TEXT, action TEXT, details TEXT);";
+CREATE TABLE IF NOT EXISTS logs (id INTEGER PRIMARY KEY AUTOINCREMENT, created_at TEXT, username TEXT, action TEXT, details TEXT);
+CREATE TABLE IF NOT EXISTS users (username TEXT PRIMARY KEY, fullname TEXT, admin INTEGER, locked INTEGER, salt TEXT, password TEXT, password_set_at TEXT);";
 
         private static readonly object locker = new object();
         private static Db instance;
@@ -65,6 +71,30 @@ CREATE TABLE IF NOT EXISTS logs (id INTEGER PRIMARY KEY AUTOINCREMENT, created_a
             }
         }
 
+        /// <summary>
+        /// Runs a query whose values are given as @p0, @p1 ...; read is called once per row.
+        /// </summary>
+        private List<T> Query<T>(string sql, Func<SQLiteDataReader, T> read, params object[] args)
+        {
+            var rows = new List<T>();
+            lock (locker)
+            {
+                using (var conn = new SQLiteConnection(connectionString))
+                {
+                    conn.Open();
+                    using (var cmd = Command(conn, sql, args))
+                    using (var reader = cmd.ExecuteReader())
+                    {
+                        while (reader.Read())
+                        {
+                            rows.Add(read(reader));
+                        }
+                    }
+                }
+            }
+            return rows;
+        }
+
         private object Scalar(string sql, params object[] args)
         {
             lock (locker)
@@ -100,10 +130,96 @@ CREATE TABLE IF NOT EXISTS logs (id INTEGER PRIMARY KEY AUTOINCREMENT, created_a
             return Scalar("SELECT value FROM config WHERE key = @p0", key) as string ?? string.Empty;
         }
 
+        /// <summary>
+        /// Stores an audit entry under the logged-in user.
+        /// </summary>
         public void AddLog(string action, string details)
         {
             Execute("INSERT INTO logs (created_at, username, action, details) VALUES (@p0, @p1, @p2, @p3)",
-                DateTime.Now, string.Empty, action, details);
+                DateTime.Now, Public.LoginUser == null ? string.Empty : Public.LoginUser.Username, action, details);
         }
+
+        public List<UserLog> GetLogs()
+        {
+            return Query("SELECT created_at, username, action, details FROM logs ORDER BY id",
+                r => new UserLog { CreatedAt = r.GetDateTime(0), Username = r.GetString(1), Action = r.GetString(2), Details = r.GetString(3) });
+        }
+
+        #region 用户
+        private static string Hash(string salt, string password)
+        {
+            using (var sha = SHA256.Create())
+            {
+                return Convert.ToBase64String(sha.ComputeHash(Encoding.UTF8.GetBytes(salt + password)));
+            }
+        }
+
+        private const string UserColumns = "SELECT username, fullname, admin, locked, password_set_at FROM users";
+
+        private static User ReadUser(SQLiteDataReader r)
+        {
+            return new User
+            {
+                Username = r.GetString(0),
+                Fullname = r.GetString(1),
+                Administrator = r.GetInt32(2) == 1,
+                Locked = r.GetInt32(3) == 1,
+                PasswordSetAt = DateTime.Parse(r.GetString(4)),
+            };
+        }
+
+        public bool AddUser(User user, string password)
+        {
+            if (GetUser(user.Username) != null) return false;
+            string salt = Guid.NewGuid().ToString("N");
+            return Execute("INSERT INTO users (username, fullname, admin, locked, salt, password, password_set_at) VALUES (@p0, @p1, @p2, 0, @p3, @p4, @p5)",
+                user.Username, user.Fullname, user.Administrator ? 1 : 0, salt, Hash(salt, password), DateTime.Now.ToString("o")) > 0;
+        }
+
+        /// <summary>
+        /// Updates the full name and type, and the password when one is given.
+        /// </summary>
+        public bool UpdateUser(User user, string password)
+        {
+            bool done = Execute("UPDATE users SET fullname = @p1, admin = @p2 WHERE username = @p0",
+                user.Username, user.Fullname, user.Administrator ? 1 : 0) > 0;
+            return done && (string.IsNullOrEmpty(password) || ResetUserPassword(user.Username, password));
+        }
+
+        public bool ResetUserPassword(string username, string password)
+        {
+            string salt = Guid.NewGuid().ToString("N");
+            return Execute("UPDATE users SET salt = @p1, password = @p2, password_set_at = @p3 WHERE username = @p0",
+                username, salt, Hash(salt, password), DateTime.Now.ToString("o")) > 0;
+        }
+
+        public User GetUser(string username)
+        {
+            List<User> users = Query(UserColumns + " WHERE username = @p0", ReadUser, username);
+            return users.Count > 0 ? users[0] : null;
+        }
+
+        public List<User> GetAllUsers()
+        {
+            return Query(UserColumns + " ORDER BY username", ReadUser);
+        }
+
+        public bool LockUser(string username)
+        {
+            return Execute("UPDATE users SET locked = 1 WHERE username = @p0", username) > 0;
+        }
+
+        public bool UnlockUser(string username)
+        {
+            return Execute("UPDATE users SET locked = 0 WHERE username = @p0", username) > 0;
+        }
+
+        public bool CheckPassword(string username, string password)
+        {
+            List<bool> matches = Query("SELECT salt, password FROM users WHERE username = @p0",
+                r => r.GetString(1) == Hash(r.GetString(0), password), username);
+            return matches.Count > 0 && matches[0];
+        }
+        #endregion
     }
 }

@@ -2,7 +2,6 @@ using LanroVel.Conf;
 using LanroVel.Consts;
 using LanroVel.Utils;
 using Newtonsoft.Json;
-using Melnonix.Language;
 using System;
 using System.ComponentModel;
 using System.Drawing;

@@ -1,7 +1,6 @@
 using System;
 using System.ComponentModel;
 using System.Drawing;
-using Melnonix.Language;
 
 namespace LanroVel.Forms.FDA.User
 {
@@ -12,6 +11,7 @@ namespace LanroVel.Forms.FDA.User
     public class AddAdmin : UserForm
     {
         private IContainer components = null;
+        private FFUI.FFButton button1;
 
         public AddAdmin()
         {
@@ -80,6 +80,15 @@ namespace LanroVel.Forms.FDA.User
             // 
             btnSaveUser.Location = new Point(84, 196);
             btnSaveUser.Click += new EventHandler(btnSaveUser_Click);
+            // 
+            // button1
+            // 
+            button1 = new FFUI.FFButton();
+            button1.Location = new Point(336, 196);
+            button1.Size = new Size(70, 30);
+            button1.Text = T._("设置");
+            button1.Click += new EventHandler(button1_Click);
+            this.Controls.Add(button1);
             // 
             // AddAdmin
             // 

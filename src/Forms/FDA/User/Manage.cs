@@ -5,7 +5,6 @@ using System.Windows.Forms;
 using LanroVel.Controls;
 using LanroVel.Models;
 using LanroVel.Utils;
-using Melnonix.Language;
 using Message = LanroVel.Utils.Message;
 
 namespace LanroVel.Forms.FDA.User

@@ -1,0 +1,7 @@
+namespace LanroVel.Models
+{
+    public enum Permissions
+    {
+        SIGN_DATA
+    }
+}
