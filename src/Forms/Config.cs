@@ -12,7 +12,7 @@ namespace LanroVel.Forms
     /// The program settings: the FDA module (users, login, signatures; switched at the next
     /// start), the temperature unit shown and the download of shadow data.
     /// </summary>
-    public class Config : Form
+    public class Config : Dialog
     {
         private CheckBox chkFDA;
         private CheckBox chkShadow;
@@ -24,10 +24,6 @@ namespace LanroVel.Forms
         public Config()
         {
             InitializeComponent();
-            // A dialog that is closed and not disposed is left to the collector; Mono's Form
-            // finalizer would detach it from its owner and lay out the owner's controls, whose
-            // fonts may be finalized already.
-            GC.SuppressFinalize(this);
             chkFDA.Checked = Public.EnableFDAModule;
             chkShadow.Checked = Public.IsDownloadShadowData;
             cbxUnit.Text = Public.TempUnit;

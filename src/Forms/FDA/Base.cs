@@ -1,3 +1,5 @@
+using System;
+using System.Linq;
 using System.Windows.Forms;
 
 namespace LanroVel.Forms.FDA
@@ -10,6 +12,16 @@ namespace LanroVel.Forms.FDA
         public Base()
         {
             TopLevel = false;
+        }
+
+        protected override void OnLoad(EventArgs e)
+        {
+            // Mono draws no text in a right-aligned NumericUpDown.
+            foreach (NumericUpDown number in Controls.OfType<NumericUpDown>())
+            {
+                number.TextAlign = HorizontalAlignment.Left;
+            }
+            base.OnLoad(e);
         }
     }
 }

@@ -13,7 +13,7 @@ namespace LanroVel.Forms.FDA.ElectronicSignature
     /// SecurityPolicy.MaxTryLoginCount wrong passwords the user is locked and the dialog ends with
     /// Abort.
     /// </summary>
-    public class Auth : Form
+    public class Auth : Dialog
     {
         private Label lblUsername;
         private Label lblPassword;
@@ -28,10 +28,6 @@ namespace LanroVel.Forms.FDA.ElectronicSignature
         public Auth()
         {
             InitializeComponent();
-            // A dialog that is closed and not disposed is left to the collector; Mono's Form
-            // finalizer would detach it from its owner and lay out the owner's controls, whose
-            // fonts may be finalized already.
-            GC.SuppressFinalize(this);
         }
 
         /// <summary>

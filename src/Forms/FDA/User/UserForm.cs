@@ -11,7 +11,7 @@ namespace LanroVel.Forms.FDA.User
     /// The user dialog that adding the first administrator, adding a user and editing a user
     /// share: username, full name, password twice and the user type.
     /// </summary>
-    public class UserForm : Form
+    public class UserForm : Dialog
     {
         protected Label lblUsername;
         protected Label lblFullname;
@@ -36,10 +36,6 @@ namespace LanroVel.Forms.FDA.User
         public UserForm()
         {
             InitializeComponent();
-            // A dialog that is closed and not disposed is left to the collector; Mono's Form
-            // finalizer would detach it from its owner and lay out the owner's controls, whose
-            // fonts may be finalized already.
-            GC.SuppressFinalize(this);
         }
 
         /// <summary>
