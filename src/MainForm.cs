@@ -1,10 +1,14 @@
 using System;
+using System.Collections.Generic;
 using System.Drawing;
+using System.IO;
+using System.Linq;
 using System.Windows.Forms;
 using LanroVel.Consts;
 using LanroVel.Forms;
 using LanroVel.Forms.FDA;
 using LanroVel.Forms.FDA.User;
+using LanroVel.Models;
 using Message = LanroVel.Utils.Message;
 
 namespace LanroVel
@@ -16,6 +20,7 @@ namespace LanroVel
     {
         public Panel pnlContainer;
         private FlowLayoutPanel pnlButtons;
+        private Label lblStatus;
 
         public MainForm()
         {
@@ -26,7 +31,45 @@ namespace LanroVel
                 AddButton(T._("用户管理"), (s, e) => ShowPage(new Manage()));
                 AddButton(T._("安全策略"), (s, e) => ShowPage(new SecurityPolicy()));
             }
+            AddButton(T._("打开数据文件"), (s, e) => OpenDataFile());
             AddButton(T._("设置"), (s, e) => new Config().ShowDialog(this));
+            lblStatus = new Label { AutoSize = true, Margin = new Padding(12, 10, 3, 3) };
+            pnlButtons.Controls.Add(lblStatus);
+        }
+
+        /// <summary>
+        /// Shows datasets in the data view; id is the database id of a single saved dataset, 0
+        /// otherwise.
+        /// </summary>
+        public void ShowDataView(List<Parameters> datasets, int id)
+        {
+            var view = new Forms.DataView.Base(datasets, id);
+            view.EFilterResult += filtered => lblStatus.Text = T._("筛选结果：{0} 条记录", filtered.Sum(p => p.RecordDT.Rows.Count));
+            lblStatus.Text = string.Empty;
+            ShowPage(view);
+        }
+
+        /// <summary>
+        /// Opens a data file written by the export into the data view, with the signatures and
+        /// the log it holds.
+        /// </summary>
+        private void OpenDataFile()
+        {
+            using (var ofd = new OpenFileDialog { Filter = T._("数据文件") + "(*.elt)|*.elt" })
+            {
+                if (ofd.ShowDialog() != DialogResult.OK) return;
+                Parameters p;
+                try
+                {
+                    p = Parameters.FromBytes(File.ReadAllBytes(ofd.FileName));
+                }
+                catch (Exception)
+                {
+                    Message.ShowError(T._("打开数据文件失败"));
+                    return;
+                }
+                ShowDataView(new List<Parameters> { p }, 0);
+            }
         }
 
         private FFUI.FFButton AddButton(string text, EventHandler click)

@@ -25,7 +25,7 @@ namespace LanroVel
         {
             string lang = Db.GetDb().ReadConfig("Language");
             CurrLang = lang == string.Empty ? "zh" : lang;
-            string file = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Lang", CurrLang + ".json");
+            string file = Path.Combine(Path.GetDirectoryName(typeof(T).Assembly.Location), "Lang", CurrLang + ".json");
             if (File.Exists(file))
             {
                 texts = JsonConvert.DeserializeObject<Dictionary<string, string>>(File.ReadAllText(file));

@@ -123,11 +123,12 @@ namespace LanroVel.Controls {
         }
 
         /// <summary>
-        /// Widths and visibility are applied again each time the grid's visibility changes.
+        /// Headers, formats, widths and visibility are applied again each time the grid's
+        /// visibility changes: Mono makes the columns anew when the grid is first shown.
         /// </summary>
         private void visibleChanged(object sender, EventArgs e)
         {
-            SetColumnsVisble();
+            SetDataGridView();
             dgv.Columns["Id"].Width = COLUMN_ID_WIDTH;
             dgv.Columns["Time"].Width = COLUMN_TIME_WIDTH;
             dgv.Columns["Value1"].Width = COLUMN_TEMP_WIDTH;

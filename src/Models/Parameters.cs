@@ -1,7 +1,9 @@
 using System;
 using System.Collections.Generic;
 using System.Data;
+using System.IO;
 using System.Linq;
+using System.Runtime.Serialization.Formatters.Binary;
 using LanroVel.Consts;
 
 namespace LanroVel.Models
@@ -266,6 +268,26 @@ namespace LanroVel.Models
                 copy.RecordDT.ImportRow(row);
             }
             return copy;
+        }
+
+        /// <summary>
+        /// The whole dataset as bytes, as the database and the program's data file keep it.
+        /// </summary>
+        public byte[] ToBytes()
+        {
+            using (var stream = new MemoryStream())
+            {
+                new BinaryFormatter().Serialize(stream, this);
+                return stream.ToArray();
+            }
+        }
+
+        public static Parameters FromBytes(byte[] bytes)
+        {
+            using (var stream = new MemoryStream(bytes))
+            {
+                return (Parameters)new BinaryFormatter().Deserialize(stream);
+            }
         }
 
         private static bool IsMeasured(object value)

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Data;
 using System.Data.SQLite;
 using System.IO;
 using System.Security.Cryptography;
@@ -14,12 +15,14 @@ namespace LanroVel.Utils
     /// </summary>
     public class Db
     {
-        public static readonly string FileName = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "LanroVel.db");
+        public static readonly string FileName = Path.Combine(Path.GetDirectoryName(typeof(Db).Assembly.Location), "LanroVel.db");
 
         private const string Schema = @"
 CREATE TABLE IF NOT EXISTS config (key TEXT PRIMARY KEY, value TEXT);
 CREATE TABLE IF NOT EXISTS logs (id INTEGER PRIMARY KEY AUTOINCREMENT, created_at TEXT, username TEXT, action TEXT, details TEXT);
-CREATE TABLE IF NOT EXISTS users (username TEXT PRIMARY KEY, fullname TEXT, admin INTEGER, locked INTEGER, salt TEXT, password TEXT, password_set_at TEXT);";
+CREATE TABLE IF NOT EXISTS users (username TEXT PRIMARY KEY, fullname TEXT, admin INTEGER, locked INTEGER, salt TEXT, password TEXT, password_set_at TEXT);
+CREATE TABLE IF NOT EXISTS datasets (id INTEGER PRIMARY KEY AUTOINCREMENT, serial TEXT, model TEXT, first_time TEXT, last_time TEXT, saved_at TEXT, sign_disabled INTEGER, data BLOB);
+CREATE TABLE IF NOT EXISTS signs (id INTEGER PRIMARY KEY AUTOINCREMENT, dataset_id INTEGER, username TEXT, fullname TEXT, meaning TEXT, time TEXT);";
 
         private static readonly object locker = new object();
         private static Db instance;
@@ -144,6 +147,66 @@ CREATE TABLE IF NOT EXISTS users (username TEXT PRIMARY KEY, fullname TEXT, admi
             return Query("SELECT created_at, username, action, details FROM logs ORDER BY id",
                 r => new UserLog { CreatedAt = r.GetDateTime(0), Username = r.GetString(1), Action = r.GetString(2), Details = r.GetString(3) });
         }
+
+        #region 数据集与签名
+        /// <summary>
+        /// Stores a dataset (the whole Parameters object); returns its new id, or -1.
+        /// </summary>
+        public int SaveData(Parameters p)
+        {
+            try
+            {
+                DataRowCollection rows = p.RecordDT.Rows;
+                object first = rows.Count > 0 ? rows[0]["Time"] : null;
+                object last = rows.Count > 0 ? rows[rows.Count - 1]["Time"] : null;
+                return Convert.ToInt32(Scalar("INSERT INTO datasets (serial, model, first_time, last_time, saved_at, sign_disabled, data) VALUES (@p0, @p1, @p2, @p3, @p4, 0, @p5); SELECT last_insert_rowid();",
+                    p.SerialNum, p.ModelDesc, first, last, DateTime.Now, p.ToBytes()));
+            }
+            catch (Exception)
+            {
+                return -1;
+            }
+        }
+
+        public Parameters GetData(int id)
+        {
+            List<Parameters> data = Query("SELECT data FROM datasets WHERE id = @p0", r => Parameters.FromBytes((byte[])r[0]), id);
+            return data.Count > 0 ? data[0] : null;
+        }
+
+        /// <summary>
+        /// False when the dataset is unknown or its signing was disabled.
+        /// </summary>
+        public bool CanParametersSign(int id)
+        {
+            return Convert.ToInt32(Scalar("SELECT COUNT(*) FROM datasets WHERE id = @p0 AND sign_disabled = 0", id)) > 0;
+        }
+
+        public bool DisableParametersSign(int id)
+        {
+            return Execute("UPDATE datasets SET sign_disabled = 1 WHERE id = @p0", id) > 0;
+        }
+
+        public bool AddSignInfo(int id, SignInfo sign)
+        {
+            return Execute("INSERT INTO signs (dataset_id, username, fullname, meaning, time) VALUES (@p0, @p1, @p2, @p3, @p4)",
+                id, sign.Username, sign.Fullname, sign.Meaning, sign.Time) > 0;
+        }
+
+        /// <summary>
+        /// The signatures of a dataset, numbered from 1 in the order they were made.
+        /// </summary>
+        public List<SignInfo> GetAllSignInfos(int id)
+        {
+            List<SignInfo> signs = Query("SELECT username, fullname, meaning, time FROM signs WHERE dataset_id = @p0 ORDER BY id",
+                r => new SignInfo { Username = r.GetString(0), Fullname = r.GetString(1), Meaning = r.GetString(2), Time = r.GetDateTime(3) }, id);
+            for (int i = 0; i < signs.Count; i++)
+            {
+                signs[i].Index = i + 1;
+            }
+            return signs;
+        }
+        #endregion
 
         #region 用户
         private static string Hash(string salt, string password)

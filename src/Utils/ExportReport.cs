@@ -15,11 +15,9 @@ using EU = LanroVel.Utils;
 using LanroVel;
 using LanroVel.Consts;
 using Newtonsoft.Json.Linq;
-using MarkControl;
 using NPOI.HSSF.UserModel;
 using NPOI.SS.UserModel;
 using NPOI.HSSF.Util;
-using NLog;
 
 namespace LanroVel.Utils
 {
@@ -43,11 +41,11 @@ namespace LanroVel.Utils
             // Every incoming font is replaced by 5-point Arial, so the passed-in fonts matter only
             // through tmp. Colours: normal is black, pause is gray, mark is green, and up and
             // battery are red.
-            Font fontNormalEng = FontFactory.GetFont("Arial", 5, Font.NORMAL, BaseColor.BLACK);
-            Font fontPauseEng = FontFactory.GetFont("Arial", 5, Font.NORMAL, BaseColor.GRAY);
-            Font fontMarkEng = FontFactory.GetFont("Arial", 5, Font.NORMAL, BaseColor.GREEN);
-            Font fontUpEng = FontFactory.GetFont("Arial", 5, Font.NORMAL, BaseColor.BLUE);
-            Font fontBatterEng = FontFactory.GetFont("Arial", 5, Font.NORMAL, BaseColor.RED);
+            Font fontNormalEng = FontFactory.GetFont("Arial", 5, Font.NORMAL, BaseColor.Black);
+            Font fontPauseEng = FontFactory.GetFont("Arial", 5, Font.NORMAL, BaseColor.Gray);
+            Font fontMarkEng = FontFactory.GetFont("Arial", 5, Font.NORMAL, BaseColor.Green);
+            Font fontUpEng = FontFactory.GetFont("Arial", 5, Font.NORMAL, BaseColor.Blue);
+            Font fontBatterEng = FontFactory.GetFont("Arial", 5, Font.NORMAL, BaseColor.Red);
 
             fontNormal  = fontNormalEng;
             fontPause   = fontPauseEng;
@@ -291,7 +289,7 @@ namespace LanroVel.Utils
                             if ((float)loggerPar.RecordDT.Rows[i + j + (copies) * (k - 1)]["Value1"] == -1002.0f)//低电压
                             {
                                 delayedText = "  " + T._("低电压");
-                                fontDelayed.Color = BaseColor.RED;
+                                fontDelayed.Color = BaseColor.Red;
                             }
                             #endregion
 

@@ -2,27 +2,11 @@ using System;
 using System.ComponentModel;
 using System.Data;
 using System.Windows.Forms;
-using Dal;
-using NLog;
-using DeviceMgmt;
 using FFUI;
-using Async_MessageBox;
 using LanroVel.Devices.COM;
-using LanroVel.Devices.FTDI;
-using LanroVel.Devices.HID;
 using LanroVel.Utils;
-using LanroVel.Output.File;
 using LanroVel.Consts;
-using DeviceMgmt.Monitors;
-using BL;
 using Microsoft.Win32;
-using FloatingForm;
-using LanroVel.Output.Bitmap;
-using LanroVel.Forms.Base;
-using LanroVel.Output.Base;
-using LanroVel.Forms.Common;
-using LanroVel.Utils.Db;
-using LanroVel.DLL.Utils;
 
 namespace LanroVel.Forms.DataView
 {
