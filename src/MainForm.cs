@@ -8,7 +8,10 @@ using LanroVel.Consts;
 using LanroVel.Forms;
 using LanroVel.Forms.FDA;
 using LanroVel.Forms.FDA.User;
+using LanroVel.Forms.Setting.USB;
 using LanroVel.Models;
+using LanroVel.Monitor;
+using LanroVel.Utils;
 using Message = LanroVel.Utils.Message;
 
 namespace LanroVel
@@ -21,6 +24,22 @@ namespace LanroVel
         public Panel pnlContainer;
         private FlowLayoutPanel pnlButtons;
         private Label lblStatus;
+        private FFUI.FFButton btnDownload;
+        private FFUI.FFButton btnStop;
+        private FFUI.FFButton btnFirmware;
+        private FFUI.FFButton btnCancel;
+        private ProgressBar pgbProgress;
+        private readonly CUSB cusb = CUSB.GetInstance();
+
+        /// <summary>
+        /// The settings of the attached logger, null when there is none.
+        /// </summary>
+        private USBParameters logger;
+
+        /// <summary>
+        /// What Cancel stops: the download or the firmware update.
+        /// </summary>
+        private Action cancel;
 
         public MainForm()
         {
@@ -31,10 +50,161 @@ namespace LanroVel
                 AddButton(T._("用户管理"), (s, e) => ShowPage(new Manage()));
                 AddButton(T._("安全策略"), (s, e) => ShowPage(new SecurityPolicy()));
             }
+            btnDownload = AddButton(T._("下载数据"), (s, e) =>
+            {
+                Busy(cusb.DownloadCancel);
+                cusb.Download(logger);
+            });
+            btnStop = AddButton(T._("停止记录"), (s, e) =>
+            {
+                Busy(cusb.DownloadCancel);
+                cusb.SetStop(logger);
+            });
+            btnFirmware = AddButton(T._("固件升级"), (s, e) => UpdateFirmware());
             AddButton(T._("打开数据文件"), (s, e) => OpenDataFile());
             AddButton(T._("设置"), (s, e) => new Config().ShowDialog(this));
+            pgbProgress = new ProgressBar { Width = 200, Margin = new Padding(12, 10, 3, 3), Visible = false };
+            pnlButtons.Controls.Add(pgbProgress);
+            btnCancel = AddButton(T._("取消"), (s, e) => cancel());
+            btnCancel.Visible = false;
             lblStatus = new Label { AutoSize = true, Margin = new Padding(12, 10, 3, 3) };
             pnlButtons.Controls.Add(lblStatus);
+            SetLogger(null);
+        }
+
+        /// <summary>
+        /// Follows the device monitor, whose events come from its own thread.
+        /// </summary>
+        protected override void OnLoad(EventArgs e)
+        {
+            base.OnLoad(e);
+            cusb.EParametersLoaded += OnParametersLoaded;
+            cusb.EDeviceDisconnected += OnDeviceDisconnected;
+            cusb.ENotify += OnNotify;
+            cusb.EDownloadProgress += OnProgress;
+            cusb.EDownloadComplete += OnDownloadComplete;
+            cusb.EFirmwareUpdateProgress += OnProgress;
+            cusb.EFirmwareUpdateComplete += OnFirmwareUpdateComplete;
+            Program.StartMonitor();
+        }
+
+        protected override void OnHandleDestroyed(EventArgs e)
+        {
+            cusb.EParametersLoaded -= OnParametersLoaded;
+            cusb.EDeviceDisconnected -= OnDeviceDisconnected;
+            cusb.ENotify -= OnNotify;
+            cusb.EDownloadProgress -= OnProgress;
+            cusb.EDownloadComplete -= OnDownloadComplete;
+            cusb.EFirmwareUpdateProgress -= OnProgress;
+            cusb.EFirmwareUpdateComplete -= OnFirmwareUpdateComplete;
+            base.OnHandleDestroyed(e);
+        }
+
+        private void OnUi(Action action)
+        {
+            if (IsHandleCreated && !IsDisposed) BeginInvoke(action);
+        }
+
+        private void SetLogger(USBParameters p)
+        {
+            logger = p;
+            btnDownload.Enabled = btnStop.Enabled = btnFirmware.Enabled = p != null;
+        }
+
+        /// <summary>
+        /// Shows the model's settings page of an attached logger; saving it writes the logger.
+        /// </summary>
+        private void OnParametersLoaded(USBParameters p, string dsn)
+        {
+            OnUi(() =>
+            {
+                SetLogger(p);
+                var page = (BaseOld)Activator.CreateInstance(typeof(BaseOld).Assembly.GetType(typeof(BaseOld).Namespace + "." + p.ModelDesc), p);
+                page.EShowSetParameters += cusb.SetParameters;
+                ShowPage(page);
+                lblStatus.Text = dsn;
+            });
+        }
+
+        private void OnDeviceDisconnected(string dsn)
+        {
+            OnUi(() =>
+            {
+                SetLogger(null);
+                if (pnlContainer.Controls.Count > 0 && pnlContainer.Controls[0] is BaseOld)
+                {
+                    pnlContainer.Controls[0].Dispose();
+                }
+                lblStatus.Text = string.Empty;
+            });
+        }
+
+        private void OnNotify(bool error, string text)
+        {
+            OnUi(() =>
+            {
+                if (error) Message.ShowError(text);
+                else Message.ShowInfo(text);
+            });
+        }
+
+        private void Busy(Action cancelAction)
+        {
+            cancel = cancelAction;
+            pgbProgress.Value = 0;
+            pgbProgress.Visible = btnCancel.Visible = true;
+        }
+
+        private void Idle()
+        {
+            pgbProgress.Visible = btnCancel.Visible = false;
+        }
+
+        private void OnProgress(int current, int total, string message)
+        {
+            OnUi(() =>
+            {
+                pgbProgress.Maximum = Math.Max(total, 1);
+                pgbProgress.Value = Math.Min(current, pgbProgress.Maximum);
+            });
+        }
+
+        /// <summary>
+        /// Saves downloaded records and shows them; an empty logger or a cancelled download shows
+        /// nothing.
+        /// </summary>
+        private void OnDownloadComplete(USBParameters p)
+        {
+            OnUi(() =>
+            {
+                Idle();
+                if (p.RecordDT.Rows.Count > 0) ShowDataView(new List<Parameters> { p }, Db.GetDb().SaveData(p));
+            });
+        }
+
+        private void UpdateFirmware()
+        {
+            using (var ofd = new OpenFileDialog { Filter = T._("固件文件") + "(*.bin)|*.bin" })
+            {
+                if (ofd.ShowDialog() != DialogResult.OK) return;
+                Busy(cusb.CancelUpdateFirmware);
+                cusb.UpdateFirmware(logger, File.ReadAllBytes(ofd.FileName));
+            }
+        }
+
+        /// <summary>
+        /// Tells how the update ended; other failures the monitor reports itself.
+        /// </summary>
+        private void OnFirmwareUpdateComplete(USBParameters p)
+        {
+            bool done = cusb.currCmd != null && cusb.currCmd.Flag;
+            bool failed = cusb.currCmd != null && cusb.currCmd.Message == "update firmware fail";
+            OnUi(() =>
+            {
+                Idle();
+                if (done) Message.ShowInfo(T._("固件升级成功"));
+                else if (failed) Message.ShowError(T._("固件升级失败"));
+            });
         }
 
         /// <summary>

@@ -4,6 +4,7 @@ using System.Windows.Forms;
 using LanroVel.Consts;
 using LanroVel.Forms.FDA.ElectronicSignature;
 using LanroVel.Forms.FDA.User;
+using LanroVel.Monitor;
 using LanroVel.Utils;
 using Newtonsoft.Json;
 using Message = LanroVel.Utils.Message;
@@ -13,6 +14,7 @@ namespace LanroVel
     public static class Program
     {
         private static IdleFilter idleFilter;
+        private static bool monitoring;
 
         [STAThread]
         public static void Main()
@@ -67,6 +69,16 @@ namespace LanroVel
             }
             logger.Info(Actions.SYSTEM_EVENT, T._("用户 {0} 登录", username));
             return true;
+        }
+
+        /// <summary>
+        /// Starts the device monitor, once.
+        /// </summary>
+        public static void StartMonitor()
+        {
+            if (monitoring) return;
+            monitoring = true;
+            CUSB.GetInstance().Run();
         }
 
         private static bool IsPasswordExpired(Models.User user)

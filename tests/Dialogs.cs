@@ -67,7 +67,7 @@ namespace Tests
     /// </summary>
     public abstract class UiTest : IDisposable
     {
-        public void Dispose()
+        public virtual void Dispose()
         {
             Ui.CloseAll();
         }
