@@ -61,6 +61,7 @@ namespace LanroVel
                 cusb.SetStop(logger);
             });
             btnFirmware = AddButton(T._("固件升级"), (s, e) => UpdateFirmware());
+            AddButton(T._("数据查询"), (s, e) => ShowPage(new Forms.Query.Base()));
             AddButton(T._("打开数据文件"), (s, e) => OpenDataFile());
             AddButton(T._("设置"), (s, e) => new Config().ShowDialog(this));
             pgbProgress = new ProgressBar { Width = 200, Margin = new Padding(12, 10, 3, 3), Visible = false };

@@ -148,7 +148,7 @@ namespace LanroVel.Controls
                    parentControl is Base )
                 {
                     Base b = (Base)parentControl;
-                    // lbDevice is shown while the picker is open and hidden when it is closed. The
+                    // lbDevice is hidden while the picker is open and shown when it is closed. The
                     // old pickerVisible value is read before the toggle below, so it has the
                     // opposite meaning.
                     b.lbDevice.Visible = pickerVisible;
@@ -188,6 +188,8 @@ namespace LanroVel.Controls
             // OK is thrown away.
             monthCalendar.SelectionStart = this.currDateTime;
             this.Height = txtDisplay.Top * 2 + txtDisplay.Height;
+            // Closing by OK or by leaving shows the caption that opening hid.
+            if (parentControl is Base) ((Base)parentControl).lbDevice.Visible = true;
 
             pickerVisible = false;
         }

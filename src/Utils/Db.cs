@@ -168,6 +168,34 @@ CREATE TABLE IF NOT EXISTS signs (id INTEGER PRIMARY KEY AUTOINCREMENT, dataset_
             }
         }
 
+        /// <summary>
+        /// The saved datasets that hold records between from and to, of one logger when a serial
+        /// number is given: id, serial, model, first_time, last_time, saved_at.
+        /// </summary>
+        public DataTable QueryData(DateTime from, DateTime to, string serial)
+        {
+            var table = new DataTable();
+            lock (locker)
+            {
+                using (var conn = new SQLiteConnection(connectionString))
+                {
+                    conn.Open();
+                    using (var cmd = Command(conn, "SELECT id, serial, model, first_time, last_time, saved_at FROM datasets WHERE first_time <= @p1 AND last_time >= @p0 AND (@p2 = '' OR serial = @p2) ORDER BY first_time",
+                        new object[] { from, to, serial ?? string.Empty }))
+                    using (var adapter = new SQLiteDataAdapter(cmd))
+                    {
+                        adapter.Fill(table);
+                    }
+                }
+            }
+            return table;
+        }
+
+        public List<string> GetDataSerials()
+        {
+            return Query("SELECT DISTINCT serial FROM datasets ORDER BY serial", r => r.GetString(0));
+        }
+
         public Parameters GetData(int id)
         {
             List<Parameters> data = Query("SELECT data FROM datasets WHERE id = @p0", r => Parameters.FromBytes((byte[])r[0]), id);
