@@ -20,7 +20,7 @@ case "$1" in
     start)
         dotnet build src/LanroVel.csproj
         cd src/bin/Debug/net48
-        exec mono LanroVel.exe
+        MONO_TRACE_LISTENER=Console.Error exec mono LanroVel.exe
         ;;
     *)
         echo "usage: $0 test|start" >&2

@@ -87,6 +87,7 @@ namespace LanroVel
             cusb.EFirmwareUpdateProgress += OnProgress;
             cusb.EFirmwareUpdateComplete += OnFirmwareUpdateComplete;
             Program.StartMonitor();
+            Tasks.AutoUpgrade.ServerUpdate.Check(this);
         }
 
         protected override void OnHandleDestroyed(EventArgs e)

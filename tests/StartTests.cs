@@ -1,7 +1,6 @@
 using System.Linq;
 using System.Windows.Forms;
 using LanroVel;
-using LanroVel.Consts;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -20,12 +19,15 @@ namespace Tests
                 shown = Application.OpenForms.OfType<MainForm>().FirstOrDefault();
                 if (shown == null) return;
                 timer.Stop();
-                Default.ExitAppNoConfirm = true;
                 shown.Close();
             };
             timer.Start();
 
-            Program.Main();
+            using (var dialogs = new Dialogs(DialogResult.Yes))
+            {
+                Program.Main();
+                Assert.Equal(new[] { T._("确定要退出吗？") }, dialogs.Texts);
+            }
 
             Assert.NotNull(shown);
             Assert.NotNull(shown.pnlContainer);

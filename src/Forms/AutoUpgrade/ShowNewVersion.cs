@@ -5,6 +5,7 @@ using LanroVel.Utils;
 using LanroVel.Tasks.AutoUpgrade;
 using System.Xml;
 using System.IO;
+using Message = LanroVel.Utils.Message;
 
 namespace LanroVel.Forms.AutoUpgrade
 {
