@@ -21,7 +21,7 @@ namespace LanroVel.Controls
     {
         private static readonly Color[] Colors = { Color.Red, Color.Blue, Color.Green, Color.DarkOrange, Color.Purple,
             Color.Teal, Color.Brown, Color.Magenta, Color.Olive, Color.Navy };
-        private const int Left = 60, Top = 20, RightMargin = 60, Bottom = 40;
+        private const int MarginLeft = 60, MarginTop = 20, MarginRight = 60, MarginBottom = 40;
 
         private List<Parameters> datasets = new List<Parameters>();
         private int showType;
@@ -214,7 +214,7 @@ namespace LanroVel.Controls
         {
             g.SmoothingMode = SmoothingMode.AntiAlias;
             g.Clear(BackGroundColor.IsEmpty ? Color.White : BackGroundColor);
-            var plot = new Rectangle(Left, Top, size.Width - Left - RightMargin, size.Height - Top - Bottom);
+            var plot = new Rectangle(MarginLeft, MarginTop, size.Width - MarginLeft - MarginRight, size.Height - MarginTop - MarginBottom);
             if (plot.Width <= 0 || plot.Height <= 0) return;
             Font font = FrameFont ?? Font;
             g.DrawRectangle(FramePen ?? Pens.Black, plot);

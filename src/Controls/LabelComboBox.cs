@@ -6,25 +6,20 @@ namespace LanroVel.Controls
     /// <summary>
     /// A caption beside a drop-down list; Text selects the item with that text.
     /// </summary>
-    public class LabelComboBox : UserControl
+    public class LabelComboBox : CaptionedControl
     {
-        private readonly Label label = new Label { Dock = DockStyle.Left, Width = 140, TextAlign = System.Drawing.ContentAlignment.MiddleLeft };
-        private readonly ComboBox combo = new ComboBox { Dock = DockStyle.Fill, DropDownStyle = ComboBoxStyle.DropDownList };
+        private readonly ComboBox combo;
 
         public event EventHandler SelectedIndexChanged;
 
-        public LabelComboBox()
+        public LabelComboBox() : this(new ComboBox { DropDownStyle = ComboBoxStyle.DropDownList })
         {
-            combo.SelectedIndexChanged += (s, e) => SelectedIndexChanged?.Invoke(this, e);
-            Controls.Add(combo);
-            Controls.Add(label);
-            Height = 24;
         }
 
-        public string Caption
+        private LabelComboBox(ComboBox combo) : base(combo)
         {
-            get { return label.Text; }
-            set { label.Text = value; }
+            this.combo = combo;
+            combo.SelectedIndexChanged += (s, e) => SelectedIndexChanged?.Invoke(this, e);
         }
 
         public override string Text

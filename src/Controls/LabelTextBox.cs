@@ -6,25 +6,20 @@ namespace LanroVel.Controls
     /// <summary>
     /// A caption beside a text box.
     /// </summary>
-    public class LabelTextBox : UserControl
+    public class LabelTextBox : CaptionedControl
     {
-        private readonly Label label = new Label { Dock = DockStyle.Left, Width = 140, TextAlign = ContentAlignment.MiddleLeft };
-        protected readonly TextBox box = new TextBox { Dock = DockStyle.Fill };
+        protected readonly TextBox box;
 
         public event KeyPressEventHandler InputKeyPress;
 
-        public LabelTextBox()
+        public LabelTextBox() : this(new TextBox())
         {
-            box.KeyPress += (s, e) => InputKeyPress?.Invoke(this, e);
-            Controls.Add(box);
-            Controls.Add(label);
-            Height = 24;
         }
 
-        public string Caption
+        private LabelTextBox(TextBox box) : base(box)
         {
-            get { return label.Text; }
-            set { label.Text = value; }
+            this.box = box;
+            box.KeyPress += (s, e) => InputKeyPress?.Invoke(this, e);
         }
 
         public string Value

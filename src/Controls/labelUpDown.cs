@@ -1,4 +1,3 @@
-using System.Drawing;
 using System.Windows.Forms;
 
 namespace LanroVel.Controls
@@ -6,22 +5,17 @@ namespace LanroVel.Controls
     /// <summary>
     /// A caption beside a number box (one decimal place unless set otherwise).
     /// </summary>
-    public class labelUpDown : UserControl
+    public class labelUpDown : CaptionedControl
     {
-        private readonly Label label = new Label { Dock = DockStyle.Left, Width = 140, TextAlign = ContentAlignment.MiddleLeft };
-        private readonly NumericUpDown number = new NumericUpDown { Dock = DockStyle.Fill, DecimalPlaces = 1 };
+        private readonly NumericUpDown number;
 
-        public labelUpDown()
+        public labelUpDown() : this(new NumericUpDown { DecimalPlaces = 1 })
         {
-            Controls.Add(number);
-            Controls.Add(label);
-            Height = 24;
         }
 
-        public string Caption
+        private labelUpDown(NumericUpDown number) : base(number)
         {
-            get { return label.Text; }
-            set { label.Text = value; }
+            this.number = number;
         }
 
         public decimal Value

@@ -1,4 +1,3 @@
-using System.Drawing;
 using System.Windows.Forms;
 
 namespace LanroVel.Controls
@@ -6,22 +5,17 @@ namespace LanroVel.Controls
     /// <summary>
     /// A caption beside a bar showing the battery level (0-100).
     /// </summary>
-    public class lableProcessBar : UserControl
+    public class lableProcessBar : CaptionedControl
     {
-        private readonly Label label = new Label { Dock = DockStyle.Left, Width = 140, TextAlign = ContentAlignment.MiddleLeft };
-        private readonly ProgressBar bar = new ProgressBar { Dock = DockStyle.Fill };
+        private readonly ProgressBar bar;
 
-        public lableProcessBar()
+        public lableProcessBar() : this(new ProgressBar())
         {
-            Controls.Add(bar);
-            Controls.Add(label);
-            Height = 24;
         }
 
-        public string Caption
+        private lableProcessBar(ProgressBar bar) : base(bar)
         {
-            get { return label.Text; }
-            set { label.Text = value; }
+            this.bar = bar;
         }
 
         public int Value

@@ -56,10 +56,6 @@ namespace LanroVel.Forms
             Controls.AddRange(new Control[] { chkFDA, lblUnit, cbxUnit, chkShadow, btnSave, btnCancel });
             CancelButton = btnCancel;
             ClientSize = new Size(380, 190);
-            FormBorderStyle = FormBorderStyle.FixedDialog;
-            MaximizeBox = false;
-            MinimizeBox = false;
-            StartPosition = FormStartPosition.CenterParent;
             Text = T._("设置");
         }
     }

@@ -46,71 +46,56 @@ CREATE TABLE IF NOT EXISTS signs (id INTEGER PRIMARY KEY AUTOINCREMENT, dataset_
             }
         }
 
-        private SQLiteCommand Command(SQLiteConnection conn, string sql, object[] args)
+        /// <summary>
+        /// Runs a statement whose values are given as @p0, @p1 ... on a connection of its own.
+        /// </summary>
+        private T Run<T>(string sql, object[] args, Func<SQLiteCommand, T> run)
         {
-            var cmd = new SQLiteCommand(sql, conn);
-            for (int i = 0; i < args.Length; i++)
+            lock (locker)
             {
-                cmd.Parameters.AddWithValue("@p" + i, args[i] ?? DBNull.Value);
+                using (var conn = new SQLiteConnection(connectionString))
+                using (var cmd = new SQLiteCommand(sql, conn))
+                {
+                    conn.Open();
+                    for (int i = 0; i < args.Length; i++)
+                    {
+                        cmd.Parameters.AddWithValue("@p" + i, args[i] ?? DBNull.Value);
+                    }
+                    return run(cmd);
+                }
             }
-            return cmd;
         }
 
         /// <summary>
-        /// Runs a statement whose values are given as @p0, @p1 ...; returns the rows changed.
+        /// Returns the rows changed.
         /// </summary>
         private int Execute(string sql, params object[] args)
         {
-            lock (locker)
-            {
-                using (var conn = new SQLiteConnection(connectionString))
-                {
-                    conn.Open();
-                    using (var cmd = Command(conn, sql, args))
-                    {
-                        return cmd.ExecuteNonQuery();
-                    }
-                }
-            }
-        }
-
-        /// <summary>
-        /// Runs a query whose values are given as @p0, @p1 ...; read is called once per row.
-        /// </summary>
-        private List<T> Query<T>(string sql, Func<SQLiteDataReader, T> read, params object[] args)
-        {
-            var rows = new List<T>();
-            lock (locker)
-            {
-                using (var conn = new SQLiteConnection(connectionString))
-                {
-                    conn.Open();
-                    using (var cmd = Command(conn, sql, args))
-                    using (var reader = cmd.ExecuteReader())
-                    {
-                        while (reader.Read())
-                        {
-                            rows.Add(read(reader));
-                        }
-                    }
-                }
-            }
-            return rows;
+            return Run(sql, args, cmd => cmd.ExecuteNonQuery());
         }
 
         private object Scalar(string sql, params object[] args)
         {
-            lock (locker)
+            return Run(sql, args, cmd => cmd.ExecuteScalar());
+        }
+
+        /// <summary>
+        /// Calls read once per row.
+        /// </summary>
+        private List<T> Query<T>(string sql, Func<SQLiteDataReader, T> read, params object[] args)
+        {
+            return Run(sql, args, cmd =>
             {
-                using (var conn = new SQLiteConnection(connectionString))
+                var rows = new List<T>();
+                using (var reader = cmd.ExecuteReader())
                 {
-                    conn.Open();
-                    using (var cmd = Command(conn, sql, args))
+                    while (reader.Read())
                     {
-                        return cmd.ExecuteScalar();
+                        rows.Add(read(reader));
                     }
                 }
-            }
+                return rows;
+            });
         }
 
         public bool SaveConfig(string key, string text)
@@ -174,21 +159,16 @@ CREATE TABLE IF NOT EXISTS signs (id INTEGER PRIMARY KEY AUTOINCREMENT, dataset_
         /// </summary>
         public DataTable QueryData(DateTime from, DateTime to, string serial)
         {
-            var table = new DataTable();
-            lock (locker)
-            {
-                using (var conn = new SQLiteConnection(connectionString))
+            return Run("SELECT id, serial, model, first_time, last_time, saved_at FROM datasets WHERE first_time <= @p1 AND last_time >= @p0 AND (@p2 = '' OR serial = @p2) ORDER BY first_time",
+                new object[] { from, to, serial ?? string.Empty }, cmd =>
                 {
-                    conn.Open();
-                    using (var cmd = Command(conn, "SELECT id, serial, model, first_time, last_time, saved_at FROM datasets WHERE first_time <= @p1 AND last_time >= @p0 AND (@p2 = '' OR serial = @p2) ORDER BY first_time",
-                        new object[] { from, to, serial ?? string.Empty }))
+                    var table = new DataTable();
                     using (var adapter = new SQLiteDataAdapter(cmd))
                     {
                         adapter.Fill(table);
                     }
-                }
-            }
-            return table;
+                    return table;
+                });
         }
 
         public List<string> GetDataSerials()

@@ -80,10 +80,6 @@ namespace LanroVel.Forms.Misc
             AcceptButton = btnExport;
             CancelButton = btnCancel;
             ClientSize = new Size(320, 180);
-            FormBorderStyle = FormBorderStyle.FixedDialog;
-            MaximizeBox = false;
-            MinimizeBox = false;
-            StartPosition = FormStartPosition.CenterParent;
             Text = T._("导出数据");
         }
     }

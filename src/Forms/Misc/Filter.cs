@@ -51,10 +51,6 @@ namespace LanroVel.Forms.Misc
             AcceptButton = btnOK;
             CancelButton = btnCancel;
             ClientSize = new Size(370, 160);
-            FormBorderStyle = FormBorderStyle.FixedDialog;
-            MaximizeBox = false;
-            MinimizeBox = false;
-            StartPosition = FormStartPosition.CenterParent;
             Text = T._("数据筛选");
         }
     }

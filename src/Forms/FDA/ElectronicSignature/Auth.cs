@@ -83,9 +83,6 @@ namespace LanroVel.Forms.FDA.ElectronicSignature
             AcceptButton = btnOK;
             CancelButton = btnCancel;
             ClientSize = new Size(370, 160);
-            FormBorderStyle = FormBorderStyle.FixedDialog;
-            MaximizeBox = false;
-            MinimizeBox = false;
             StartPosition = FormStartPosition.CenterScreen;
             Text = T._("身份验证");
         }

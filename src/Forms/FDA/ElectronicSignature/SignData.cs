@@ -54,10 +54,6 @@ namespace LanroVel.Forms.FDA.ElectronicSignature
             AcceptButton = btnOK;
             CancelButton = btnCancel;
             ClientSize = new Size(420, 150);
-            FormBorderStyle = FormBorderStyle.FixedDialog;
-            MaximizeBox = false;
-            MinimizeBox = false;
-            StartPosition = FormStartPosition.CenterParent;
             Text = T._("数字签名");
         }
     }

@@ -148,10 +148,6 @@ namespace LanroVel.Forms.FDA.User
             AcceptButton = btnSaveUser;
             CancelButton = btnCancel;
             ClientSize = new Size(420, 251);
-            FormBorderStyle = FormBorderStyle.FixedDialog;
-            MaximizeBox = false;
-            MinimizeBox = false;
-            StartPosition = FormStartPosition.CenterParent;
             Text = T._("新增用户");
         }
     }
