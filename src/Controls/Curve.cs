@@ -24,6 +24,11 @@ namespace LanroVel.Controls
         private const int MarginLeft = 60, MarginTop = 20, MarginRight = 60, MarginBottom = 40;
 
         private List<Parameters> datasets = new List<Parameters>();
+
+        /// <summary>
+        /// The rows of each dataset, read once per graph.
+        /// </summary>
+        private List<DataRow[]> rows = new List<DataRow[]>();
         private int showType;
         private Bitmap bitmap;
 
@@ -127,7 +132,8 @@ namespace LanroVel.Controls
         public void GetGraph(List<Parameters> list)
         {
             datasets = list;
-            var times = Rows().Select(r => (DateTime)r.Item2["Time"]).ToList();
+            rows = list.Select(p => p.RecordDT.Rows.Cast<DataRow>().ToArray()).ToList();
+            var times = ShownRows().Select(r => (DateTime)r["Time"]).ToList();
             Dt_beginTime = times.Count > 0 ? times.Min() : DateTime.Now;
             Dt_endTime = times.Count > 0 ? times.Max() : Dt_beginTime.AddHours(1);
             Int_dataCount = times.Count;
@@ -175,31 +181,22 @@ namespace LanroVel.Controls
             Invalidate();
         }
 
-        /// <summary>
-        /// Every shown dataset's rows with the dataset's index.
-        /// </summary>
-        private IEnumerable<Tuple<int, DataRow>> Rows()
+        private bool IsShown(int dataset)
         {
-            for (int i = 0; i < datasets.Count; i++)
-            {
-                if (CurveDisplayState != null && i < CurveDisplayState.Count && !CurveDisplayState[i]) continue;
-                foreach (DataRow row in datasets[i].RecordDT.DefaultView.ToTable().Rows)
-                {
-                    yield return Tuple.Create(i, row);
-                }
-            }
+            return CurveDisplayState == null || dataset >= CurveDisplayState.Count || CurveDisplayState[dataset];
         }
 
-        private static bool IsValue(DataRow row, string column)
+        /// <summary>
+        /// The rows of every shown dataset.
+        /// </summary>
+        private IEnumerable<DataRow> ShownRows()
         {
-            if (row[column] == DBNull.Value || (row["Pause"] is bool && (bool)row["Pause"])) return false;
-            float v = (float)row[column];
-            return v != -1001f && v != -1002f && v != Default.ErrorValueSoftware;
+            return rows.Where((r, i) => IsShown(i)).SelectMany(r => r);
         }
 
         private void Range(string column, bool shown, out float min, out float max)
         {
-            var values = shown ? Rows().Where(r => IsValue(r.Item2, column)).Select(r => (float)r.Item2[column]).ToList() : new List<float>();
+            var values = shown ? ShownRows().Where(r => Parameters.IsMeasured(r, column)).Select(r => (float)r[column]).ToList() : new List<float>();
             min = values.Count > 0 ? (float)Math.Floor(values.Min() - 1) : 0;
             max = values.Count > 0 ? (float)Math.Ceiling(values.Max() + 1) : 100;
         }
@@ -242,12 +239,11 @@ namespace LanroVel.Controls
 
             for (int i = 0; i < datasets.Count; i++)
             {
-                if (CurveDisplayState != null && i < CurveDisplayState.Count && !CurveDisplayState[i]) continue;
+                if (!IsShown(i)) continue;
                 Parameters p = datasets[i];
-                DataRow[] rows = p.RecordDT.DefaultView.ToTable().Rows.Cast<DataRow>().ToArray();
                 if (ShowTemperature)
                 {
-                    DrawSeries(g, rows, "Value1", CurvePen(i), t => x(t), v => y(v, MinTem, MaxTem));
+                    DrawSeries(g, rows[i], "Value1", CurvePen(i), t => x(t), v => y(v, MinTem, MaxTem));
                     if (p.AlarmModeTempValue > 0)
                     {
                         DrawLimit(g, plot, y(p.UpperLimitTempValue[0], MinTem, MaxTem), AlarmLineUPPen ?? new Pen(Color.Red) { DashStyle = DashStyle.Dash });
@@ -258,9 +254,9 @@ namespace LanroVel.Controls
                 {
                     Pen pen = (Pen)CurvePen(i).Clone();
                     pen.DashStyle = DashStyle.Dash;
-                    DrawSeries(g, rows, "Value2", pen, t => x(t), v => y(v, MinHum, MaxHum));
+                    DrawSeries(g, rows[i], "Value2", pen, t => x(t), v => y(v, MinHum, MaxHum));
                 }
-                foreach (DataRow row in rows.Where(r => r["Mark"] is bool && (bool)r["Mark"] && IsValue(r, "Value1")))
+                foreach (DataRow row in rows[i].Where(r => r["Mark"] is bool && (bool)r["Mark"] && Parameters.IsMeasured(r, "Value1")))
                 {
                     float fx = x((DateTime)row["Time"]), fy = y((float)row["Value1"], MinTem, MaxTem);
                     g.DrawEllipse(MarkPen ?? new Pen(Color.Green, 2), fx - 4, fy - 4, 8, 8);
@@ -281,7 +277,7 @@ namespace LanroVel.Controls
             var points = new List<PointF>();
             foreach (DataRow row in rows.Concat(new DataRow[] { null }))
             {
-                if (row != null && IsValue(row, column))
+                if (row != null && Parameters.IsMeasured(row, column))
                 {
                     points.Add(new PointF(x((DateTime)row["Time"]), y((float)row[column])));
                     continue;

@@ -290,10 +290,15 @@ namespace LanroVel.Models
             }
         }
 
-        private static bool IsMeasured(object value)
+        /// <summary>
+        /// True when a record holds a measured value in the column: not paused, and not one of the
+        /// special values (-1001 USB connected, -1002 low battery, Default.ErrorValueSoftware
+        /// sensor fault).
+        /// </summary>
+        public static bool IsMeasured(DataRow row, string column)
         {
-            if (value == DBNull.Value) return false;
-            float v = (float)value;
+            if (row[column] == DBNull.Value || (row["Pause"] is bool && (bool)row["Pause"])) return false;
+            float v = (float)row[column];
             return v != -1001f && v != -1002f && v != Default.ErrorValueSoftware;
         }
 
@@ -306,9 +311,8 @@ namespace LanroVel.Models
         public void CalculateParameters()
         {
             var rows = RecordDT.Rows.Cast<DataRow>().ToList();
-            var measured = rows.Where(r => !(r["Pause"] is bool && (bool)r["Pause"])).ToList();
-            var temps = measured.Where(r => IsMeasured(r["Value1"])).Select(r => (double)(float)r["Value1"]).ToList();
-            var humis = measured.Where(r => IsMeasured(r["Value2"])).Select(r => (double)(float)r["Value2"]).ToList();
+            var temps = rows.Where(r => IsMeasured(r, "Value1")).Select(r => (double)(float)r["Value1"]).ToList();
+            var humis = rows.Where(r => IsMeasured(r, "Value2")).Select(r => (double)(float)r["Value2"]).ToList();
 
             MaxTemDSC = Format(temps, Enumerable.Max);
             MinTemDSC = Format(temps, Enumerable.Min);
