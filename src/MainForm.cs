@@ -141,10 +141,15 @@ namespace LanroVel
             });
         }
 
+        /// <summary>
+        /// Shows what the monitor reports; after a failure the shown page, which saving disabled,
+        /// is given back to the user with what was typed.
+        /// </summary>
         private void OnNotify(bool error, string text)
         {
             OnUi(() =>
             {
+                if (error && pnlContainer.Controls.Count > 0) pnlContainer.Controls[0].Enabled = true;
                 if (error) Message.ShowError(text);
                 else Message.ShowInfo(text);
             });

@@ -6,6 +6,7 @@ using System.Linq;
 using System.Threading;
 using System.Windows.Forms;
 using LanroVel;
+using LanroVel.Controls;
 using LanroVel.Forms.Setting.USB;
 using LanroVel.Models;
 using LanroVel.Monitor;
@@ -116,17 +117,33 @@ namespace Tests
         }
 
         [Fact]
-        public void ATimedStartBeforeTheLoggersClockIsRefused()
+        public void ATimedStartBeforeTheLoggersClockIsRefusedAndThePageCanBeSavedAgain()
         {
-            USBParameters p = Plug(new[] { 20f }, clock: DateTime.UtcNow.AddDays(2));
-            p.StartModelValue = 2;
-            p.TimingStart = DateTime.Now.AddDays(1);
-            cusb.SetParameters(p, 0);
+            var main = new MainForm();
+            Ui.KeepAlive.Add(main);
+            main.Show();
+            Plug(new[] { 20f }, clock: DateTime.UtcNow.AddDays(2));
+            WaitFor(() => main.pnlContainer.Controls.Count == 1 && main.pnlContainer.Controls[0] is LogEt8TH);
+            var page = (BaseOld)main.pnlContainer.Controls[0];
+            using (var dialogs = new Dialogs(DialogResult.Yes))
+            {
+                Ui.Field<LabelComboBox>(page, "lcbxStartMode").SelectedIndex = 2;
+                Ui.Field<DateTimePicker>(page, "dtpTimingStart").Value = DateTime.Today.AddDays(1).AddHours(9);
+                Ui.Field<Button>(page, "btnSave").PerformClick();
 
-            WaitFor(() => notes.Count == 2);
-            Assert.Equal(new[] { "error: 启动时间错误，请进入配置页面修改定时启动时间", "error: 参数设置失败" }, notes.ToArray());
-            Assert.Equal(0, (int)File_()["Settings"]["StartModelValue"]);
-            Assert.Single(File_()["Records"]);
+                WaitFor(() => dialogs.Texts.Count == 3 && page.Enabled);
+                Assert.Equal(new[] { "保存参数将清空已记录数据，是否继续？", "启动时间错误，请进入配置页面修改定时启动时间", "参数设置失败" }, dialogs.Texts);
+                Assert.Equal(0, (int)File_()["Settings"]["StartModelValue"]);
+                Assert.Single(File_()["Records"]);
+
+                DateTime start = DateTime.Today.AddDays(3).AddHours(9);
+                Ui.Field<DateTimePicker>(page, "dtpTimingStart").Value = start;
+                Ui.Field<Button>(page, "btnSave").PerformClick();
+                WaitFor(() => loaded.Count == 1 && dialogs.Texts.Count == 5, 25);
+                Assert.Equal("参数设置成功", dialogs.Texts[4]);
+                Assert.Equal(2, (int)File_()["Settings"]["StartModelValue"]);
+                Assert.Equal(start, (DateTime)File_()["Settings"]["TimingStart"]);
+            }
         }
 
         [Fact]
