@@ -45,7 +45,8 @@ namespace LanroVel
         {
             InitializeComponent();
             Text = T._("温湿度记录仪管理软件");
-            if (Public.LoginUser != null && Public.LoginUser.IsAdmin())
+            bool admin = Public.LoginUser != null && Public.LoginUser.IsAdmin();
+            if (admin)
             {
                 AddButton(T._("用户管理"), (s, e) => ShowPage(new Manage()));
                 AddButton(T._("安全策略"), (s, e) => ShowPage(new SecurityPolicy()));
@@ -63,7 +64,8 @@ namespace LanroVel
             btnFirmware = AddButton(T._("固件升级"), (s, e) => UpdateFirmware());
             AddButton(T._("数据查询"), (s, e) => ShowPage(new Forms.Query.Base()));
             AddButton(T._("打开数据文件"), (s, e) => OpenDataFile());
-            AddButton(T._("设置"), (s, e) => new Config().ShowDialog(this));
+            // With the FDA module on, only an administrator changes the program settings.
+            if (admin || !Public.EnableFDAModule) AddButton(T._("设置"), (s, e) => new Config().ShowDialog(this));
             pgbProgress = new ProgressBar { Width = 200, Margin = new Padding(12, 10, 3, 3), Visible = false };
             pnlButtons.Controls.Add(pgbProgress);
             btnCancel = AddButton(T._("取消"), (s, e) => cancel());

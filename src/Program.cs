@@ -64,7 +64,11 @@ namespace LanroVel
             if (IsPasswordExpired(Public.LoginUser))
             {
                 Message.ShowWarning(T._("密码已过期，请修改密码"));
-                new EditUserForm(username).ShowDialog();
+                using (var form = new EditUserForm(username))
+                {
+                    form.SetPasswordChangeMode();
+                    form.ShowDialog();
+                }
                 if (IsPasswordExpired(db.GetUser(username))) return false;
             }
             logger.Info(Actions.SYSTEM_EVENT, T._("用户 {0} 登录", username));

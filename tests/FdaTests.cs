@@ -4,6 +4,7 @@ using System.Windows.Forms;
 using LanroVel;
 using LanroVel.Consts;
 using LanroVel.Controls;
+using LanroVel.Forms;
 using LanroVel.Forms.FDA;
 using LanroVel.Forms.FDA.User;
 using LanroVel.Models;
@@ -127,14 +128,20 @@ namespace Tests
 
         /// <summary>
         /// Runs the start's login with the FDA module on, typing the user and password into the
-        /// login dialog each time it is free; cancels after the given number of tries.
+        /// login dialog each time it is free; cancels after the given number of tries. The user
+        /// dialog of a forced password change goes to edit.
         /// </summary>
-        private static bool Login(string username, string password, int tries, Dialogs[] seen)
+        private static bool Login(string username, string password, int tries, Dialogs[] seen, Action<Form> edit = null)
         {
             Public.EnableFDAModule = true;
             int typed = 0;
             var dialogs = new Dialogs(onForm: f =>
             {
+                if (f is EditUserForm)
+                {
+                    edit(f);
+                    return;
+                }
                 if (++typed > tries)
                 {
                     f.DialogResult = DialogResult.Cancel;
@@ -175,6 +182,62 @@ namespace Tests
             Assert.False(Login(user, "secret1", 1, seen));
             Assert.Equal(new[] { T._("用户 {0} 已被锁定", user) }, seen[0].Texts);
             Public.LoginUser = null;
+        }
+
+        [Fact]
+        public void AnExpiredPasswordIsChangedWithTheUserTypeKept()
+        {
+            Default.SecurityPolicy = LanroVel.Conf.SecurityPolicy.Default();
+            var seen = new Dialogs[1];
+            string user = NewUser(false, "expired");
+            db.Execute("UPDATE users SET password_set_at = @p1 WHERE username = @p0", user, DateTime.Now.AddDays(-Default.SecurityPolicy.PasswordExpires - 1).ToString("o"));
+            bool typeEnabled = true;
+            Assert.True(Login(user, "secret1", 1, seen, f =>
+            {
+                typeEnabled &= Ui.Field<RadioButton>(f, "rbtnAdmin").Enabled;
+                Fill(f, null, "Full name", seen[0].Texts.Count == 1 ? "" : "newpass1");
+            }));
+
+            Assert.Equal(new[] { T._("密码已过期，请修改密码"), T._("密码长度至少 {0} 位", 6), T._("修改用户成功") }, seen[0].Texts);
+            Assert.False(typeEnabled);
+            Assert.False(db.GetUser(user).Administrator);
+            Assert.True(db.CheckPassword(user, "newpass1"));
+            Public.LoginUser = null;
+        }
+
+        [Fact]
+        public void WithTheModuleOnOnlyAnAdministratorGetsTheSettingsWhichShowTheStoredSwitch()
+        {
+            Func<string[]> buttons = () => Ui.Field<FlowLayoutPanel>(Ui.KeepAlive.Last(), "pnlButtons").Controls.Cast<Control>().Select(c => c.Text).ToArray();
+            Public.LoginUser = db.GetUser(NewUser(false, "plain"));
+            Public.EnableFDAModule = true;
+            Ui.KeepAlive.Add(new MainForm());
+            Assert.DoesNotContain(T._("设置"), buttons());
+            Public.EnableFDAModule = false;
+            Ui.KeepAlive.Add(new MainForm());
+            Assert.Contains(T._("设置"), buttons());
+            Public.LoginUser = null;
+
+            string stored = db.ReadConfig("Config");
+            try
+            {
+                var config = new Config();
+                Ui.KeepAlive.Add(config);
+                config.Show();
+                Ui.Field<CheckBox>(config, "chkFDA").Checked = true;
+                using (var dialogs = new Dialogs())
+                {
+                    Ui.Field<Button>(config, "btnSave").PerformClick();
+                    Assert.Equal(new[] { T._("保存成功，重启程序后 FDA 模块的设置生效") }, dialogs.Texts);
+                }
+                Ui.KeepAlive.Add(config = new Config());
+                Assert.True(Ui.Field<CheckBox>(config, "chkFDA").Checked);
+                Assert.False(Public.EnableFDAModule);
+            }
+            finally
+            {
+                db.SaveConfig("Config", stored);
+            }
         }
     }
 }

@@ -4,6 +4,7 @@ using System.Windows.Forms;
 using LanroVel.Consts;
 using LanroVel.Utils;
 using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
 using Message = LanroVel.Utils.Message;
 
 namespace LanroVel.Forms
@@ -24,7 +25,8 @@ namespace LanroVel.Forms
         public Config()
         {
             InitializeComponent();
-            chkFDA.Checked = Public.EnableFDAModule;
+            // The FDA switch takes effect at the next start, so the stored one is shown.
+            chkFDA.Checked = (bool?)JsonConvert.DeserializeObject<JObject>(Db.GetDb().ReadConfig("Config"))?["EnableFDAModule"] ?? false;
             chkShadow.Checked = Public.IsDownloadShadowData;
             cbxUnit.Text = Public.TempUnit;
         }

@@ -69,7 +69,7 @@ CREATE TABLE IF NOT EXISTS signs (id INTEGER PRIMARY KEY AUTOINCREMENT, dataset_
         /// <summary>
         /// Returns the rows changed.
         /// </summary>
-        private int Execute(string sql, params object[] args)
+        internal int Execute(string sql, params object[] args)
         {
             return Run(sql, args, cmd => cmd.ExecuteNonQuery());
         }

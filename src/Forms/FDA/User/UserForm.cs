@@ -33,6 +33,11 @@ namespace LanroVel.Forms.FDA.User
         /// </summary>
         public event Action EUserAdded;
 
+        /// <summary>
+        /// True for a forced password change, where a new password is needed.
+        /// </summary>
+        private bool passwordRequired;
+
         public UserForm()
         {
             InitializeComponent();
@@ -40,7 +45,7 @@ namespace LanroVel.Forms.FDA.User
 
         /// <summary>
         /// Checks the typed data; a new user needs a password and a username not yet taken, an
-        /// edited one keeps the old password when none is typed.
+        /// edited one keeps the old password when none is typed, unless a new one is required.
         /// </summary>
         public bool CheckUserInfo(bool isNew)
         {
@@ -49,7 +54,7 @@ namespace LanroVel.Forms.FDA.User
                 error = T._("用户名只能由字母、数字和下划线组成");
             else if (txtFullname.Text.Trim() == string.Empty)
                 error = T._("真实姓名不可为空");
-            else if ((isNew || txtPassword.Text != string.Empty) && txtPassword.Text.Length < 6)
+            else if ((isNew || passwordRequired || txtPassword.Text != string.Empty) && txtPassword.Text.Length < 6)
                 error = T._("密码长度至少 {0} 位", 6);
             else if (txtPassword.Text != txtConfirm.Text)
                 error = T._("两次输入的密码不一致");
@@ -95,6 +100,16 @@ namespace LanroVel.Forms.FDA.User
         {
             txtUsername.ReadOnly = true;
             lblPassword.Text = T._("新密码");
+        }
+
+        /// <summary>
+        /// For a forced password change: the user type stays as loaded and a new password is
+        /// needed.
+        /// </summary>
+        public void SetPasswordChangeMode()
+        {
+            tableLayoutPanel2.Enabled = false;
+            passwordRequired = true;
         }
 
         public void UpdateUser()
