@@ -35,9 +35,17 @@ namespace LanroVel.Consts
 
         public static string Sensor2Unit { get { return "%RH"; } }
 
+        /// <summary>
+        /// The program settings as stored, null when none are.
+        /// </summary>
+        public static JObject StoredConfig()
+        {
+            return JsonConvert.DeserializeObject<JObject>(Db.GetDb().ReadConfig("Config"));
+        }
+
         public static void LoadConfig()
         {
-            JObject config = JsonConvert.DeserializeObject<JObject>(Db.GetDb().ReadConfig("Config"));
+            JObject config = StoredConfig();
             if (config == null) return;
             EnableFDAModule = (bool?)config["EnableFDAModule"] ?? false;
             IsDownloadShadowData = (bool?)config["IsDownloadShadowData"] ?? false;

@@ -4,7 +4,6 @@ using System.Windows.Forms;
 using LanroVel.Consts;
 using LanroVel.Utils;
 using Newtonsoft.Json;
-using Newtonsoft.Json.Linq;
 using Message = LanroVel.Utils.Message;
 
 namespace LanroVel.Forms
@@ -26,7 +25,7 @@ namespace LanroVel.Forms
         {
             InitializeComponent();
             // The FDA switch takes effect at the next start, so the stored one is shown.
-            chkFDA.Checked = (bool?)JsonConvert.DeserializeObject<JObject>(Db.GetDb().ReadConfig("Config"))?["EnableFDAModule"] ?? false;
+            chkFDA.Checked = (bool?)Public.StoredConfig()?["EnableFDAModule"] ?? false;
             chkShadow.Checked = Public.IsDownloadShadowData;
             cbxUnit.Text = Public.TempUnit;
         }
