@@ -71,7 +71,8 @@ namespace Tests
             Assert.True(db.CheckPassword(name, "abcdef"));
 
             Select(list, name);
-            using (new Dialogs())
+            string shown;
+            using (var dialogs = new Dialogs())
             {
                 Ui.Field<Button>(manage, "btnLock").PerformClick();
                 Assert.True(db.GetUser(name).Locked);
@@ -80,8 +81,11 @@ namespace Tests
                 Assert.False(db.GetUser(name).Locked);
                 Select(list, name);
                 Ui.Field<Button>(manage, "btnResetPassword").PerformClick();
+                shown = dialogs.Texts.Last().Substring(T._("重置密码成功，新密码：{0}", "").Length);
             }
-            Assert.True(db.CheckPassword(name, "123456"));
+            Assert.False(db.CheckPassword(name, "123456"));
+            Assert.Equal(8, shown.Length);
+            Assert.True(db.CheckPassword(name, shown));
             Assert.Equal(new[] { adds + 1, updates + 1, locks + 1, unlocks + 1, resets + 1 }, new[] { LogCount(Actions.ADD_USER),
                 LogCount(Actions.UPDATE_USER), LogCount(Actions.LOCK_USER), LogCount(Actions.UNLOCK_USER), LogCount(Actions.CHANGE_PASSWORD) });
         }

@@ -1,6 +1,7 @@
 using System;
 using System.ComponentModel;
 using System.Drawing;
+using System.Security.Cryptography;
 using System.Windows.Forms;
 using LanroVel.Controls;
 using LanroVel.Models;
@@ -186,13 +187,16 @@ namespace LanroVel.Forms.FDA.User
                 return;
             }
 
-            // The password is reset to the fixed value shown in the message below. The log records
-            // only the username.
-            var rt = Db.GetDb().ResetUserPassword(username, "123456");
+            // The password is reset to a random value, shown once in the message below. The log
+            // records only the username.
+            byte[] random = new byte[8];
+            using (var rng = RandomNumberGenerator.Create()) rng.GetBytes(random);
+            string password = new string(Array.ConvertAll(random, b => "ABCDEFGHJKLMNPQRSTUVWXYZ23456789"[b % 32]));
+            var rt = Db.GetDb().ResetUserPassword(username, password);
 
             if (rt)
             {
-                Message.ShowInfo(T._("重置密码成功，新密码：{0}", "123456"));
+                Message.ShowInfo(T._("重置密码成功，新密码：{0}", password));
 
                 logger.Info(Actions.CHANGE_PASSWORD, T._("重置用户 {0} 的密码成功", username));
             }
@@ -254,6 +258,7 @@ namespace LanroVel.Forms.FDA.User
             // btnResetPassword
             // 
             btnResetPassword.AutoSize = true;
+            btnResetPassword.Enabled = false;
             btnResetPassword.Location = new Point(463, 4);
             btnResetPassword.Margin = new Padding(3, 4, 3, 4);
             btnResetPassword.Name = "btnResetPassword";
