@@ -39,7 +39,7 @@ namespace Tests
             }
             else
             {
-                p.UpperLimitHumiValue[0] = Public.UnsedUpperSensor1(p);
+                p.UpperLimitHumiValue[0] = Public.UnsedUpperSensor2(p);
                 p.LowerLimitHumiValue[0] = Public.UnsedLowerSensor2(p);
             }
             return p;
@@ -84,9 +84,11 @@ namespace Tests
         [Fact]
         public void SavingUnchangedWritesBackWhatWasLoaded()
         {
-            foreach (string model in new[] { "LogEt8TH", "LogEt8THE", "LogET1" })
+            var humidityOff = Logger("LogEt8TH");
+            humidityOff.UpperLimitHumiValue[0] = Public.UnsedUpperSensor2(humidityOff);
+            humidityOff.LowerLimitHumiValue[0] = Public.UnsedLowerSensor2(humidityOff);
+            foreach (var p in new[] { Logger("LogEt8TH"), Logger("LogEt8THE"), Logger("LogET1"), humidityOff })
             {
-                var p = Logger(model);
                 string loaded = JsonConvert.SerializeObject(p);
                 var page = Open(p);
                 using (var dialogs = new Dialogs(DialogResult.Yes))
@@ -97,6 +99,10 @@ namespace Tests
                     Assert.Equal(loaded, JsonConvert.SerializeObject(raised));
                 }
                 }
+
+            var upperOff = Logger("LogEt8TH");
+            upperOff.UpperLimitHumiValue[0] = Public.UnsedUpperSensor2(upperOff);
+            Assert.Equal(string.Empty, Field<TextBox>(Open(upperOff), "txtHumiAlarmValueH1").Text);
         }
 
         [Fact]
@@ -104,7 +110,9 @@ namespace Tests
         {
             var page = Open(Logger("LogEt8TH"));
             Field<IntervalHMS>(page, "intervalHMS1").Value = 300;
+            Assert.False(Field<CheckBox>(page, "chkTempAlarmH3").Enabled);
             Field<CheckBox>(page, "chkTempAlarmH2").Checked = true;
+            Assert.True(Field<CheckBox>(page, "chkTempAlarmH3").Enabled);
             Field<TextBox>(page, "txtTempAlarmValueH2").Text = "35.5";
             Field<AlarmDelayBoxHms>(page, "adbTempAlarmDelayH2").Value = 120;
             Field<LabelComboBox>(page, "lcbxTimeZone").Text = "UTC-03:30";
@@ -189,6 +197,14 @@ namespace Tests
             Assert.Equal(90, Field<AlarmDelayBoxHms>(page, "adbTempAlarmDelayH1").Value);
             Assert.Equal("Trip one", Field<LabelTextBox>(page, "lboxTravelDesc").Value);
             Assert.Equal(File.ReadAllText(file).Trim(), new ParameterTemplate().TextEncrypt(new ParameterTemplate().CreateXML(page.decodeEcfg(file)), "ecfg"));
+
+            File.WriteAllText(file, "not a template");
+            using (var dialogs = new Dialogs(DialogResult.OK, file))
+            {
+                Field<Button>(page, "button1").PerformClick();
+                Assert.Equal(new[] { T._("导入模板失败") }, dialogs.Texts);
+            }
+            Assert.Equal("30", Field<TextBox>(page, "txtTempAlarmValueH1").Text);
         }
     }
 }

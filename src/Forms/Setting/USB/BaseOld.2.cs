@@ -427,7 +427,7 @@ namespace LanroVel.Forms.Setting.USB
                         }
                     }
 
-                    if (p.UpperLimitHumiValue[0] != Public.UnsedUpperSensor1(p) && p.UpperLimitHumiValue[0] != Public.UnsedLowerSensor1(p) && p.Sensor2AlarmAviable)
+                    if (p.UpperLimitHumiValue[0] != Public.UnsedUpperSensor2(p) && p.UpperLimitHumiValue[0] != Public.UnsedLowerSensor2(p) && p.Sensor2AlarmAviable)
                     {
                         if (p.ModelValue == 53256 && p.SensorTypeTempDesc == T._("内置"))
                         {

@@ -414,7 +414,7 @@ namespace LanroVel.Forms.Setting.USB
             }
             else
             {
-                Parameters.UpperLimitHumiValue[0] = Public.UnsedUpperSensor1(Parameters);
+                Parameters.UpperLimitHumiValue[0] = Public.UnsedUpperSensor2(Parameters);
             }
             //湿度报警L1
             if (chkHumiAlarmL1.Checked)
@@ -831,11 +831,11 @@ namespace LanroVel.Forms.Setting.USB
             if (chkTempAlarmH1.Checked)
             {
                 EnableTempAlarmH1();
-                // H2 and H3 become available only in multiple-alarm mode.
+                // H2 becomes available only in multiple-alarm mode, and H3 only once H2 is checked.
                 if (rdbMultipleAlarm.Checked)
                 {
                     chkTempAlarmH2.Enabled = true;
-                    chkTempAlarmH3.Enabled = true;
+                    chkTempAlarmH3.Enabled = chkTempAlarmH2.Checked;
                 }
                 chkTempAlarmL1.Enabled = true;
                 chkTempAlarmL1.Checked = true;

@@ -244,11 +244,13 @@ namespace LanroVel.Forms.Setting.USB
                     string p2 = pt.TextEncrypt(p1, "ecfg");
 
                     // CreateText overwrites an existing file at the chosen path.
-                    System.IO.StreamWriter vReportsw = System.IO.File.CreateText(sfd.FileName);
-                    vReportsw.Write(p2);
-                    vReportsw.Flush();
+                    using (System.IO.StreamWriter vReportsw = System.IO.File.CreateText(sfd.FileName))
+                    {
+                        vReportsw.Write(p2);
+                        vReportsw.Flush();
 
-                    vReportsw.Close();
+                        vReportsw.Close();
+                    }
                     Message.ShowInfo(T._("导出成功"));
 
                     logger.Info(Actions.CONFIGURE_DEVICE, T._("导出模板成功"));
@@ -467,8 +469,7 @@ namespace LanroVel.Forms.Setting.USB
             USBParameters ecfg = new USBParameters();
             if (ofd.ShowDialog() == DialogResult.OK)
             {
-                // decodeEcfg returns an object even on failure, in which case it returns defaults
-                // rather than throwing.
+                // decodeEcfg returns null when the file cannot be read or decrypted.
                 ecfg = decodeEcfg(ofd.FileName);
                 if (ecfg != null)
                 {
@@ -488,8 +489,8 @@ namespace LanroVel.Forms.Setting.USB
         //导入模板
         public USBParameters decodeEcfg(string path)
         {
-            // Reads and decrypts a template file, then parses it. On any exception it returns a
-            // fresh default USBParameters object.
+            // Reads and decrypts a template file, then parses it. On any exception it returns
+            // null.
             USBParameters rcCfg = new USBParameters();
             ParameterTemplate pt = new ParameterTemplate();
 
@@ -497,13 +498,16 @@ namespace LanroVel.Forms.Setting.USB
             {
                 // The file is read as gb2312 text. The encrypted content must round-trip through
                 // this encoding for TextDecrypt to succeed.
-                System.IO.StreamReader vReportsr = new System.IO.StreamReader(path, Encoding.GetEncoding("gb2312"));
-                // 读取文件中的所有文本并存储为一个字符串
-                string a = vReportsr.ReadToEnd();
-                char[] TemData = a.ToCharArray();
-                // The key "ecfg" must match the one used by exportClick.
-                string str = pt.TextDecrypt(TemData, "ecfg");
-                vReportsr.Close();
+                string str;
+                using (System.IO.StreamReader vReportsr = new System.IO.StreamReader(path, Encoding.GetEncoding("gb2312")))
+                {
+                    // 读取文件中的所有文本并存储为一个字符串
+                    string a = vReportsr.ReadToEnd();
+                    char[] TemData = a.ToCharArray();
+                    // The key "ecfg" must match the one used by exportClick.
+                    str = pt.TextDecrypt(TemData, "ecfg");
+                    vReportsr.Close();
+                }
                 // Parsing failures inside newRcCfg are caught there, so a partly read object can
                 // come back from this call.
                 rcCfg = newRcCfg(str);
@@ -511,7 +515,7 @@ namespace LanroVel.Forms.Setting.USB
             }
             catch (Exception)
             {
-                return rcCfg;
+                return null;
             }
         }
 
