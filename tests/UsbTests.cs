@@ -107,6 +107,7 @@ namespace Tests
             p.IntervalValue = 300;
             p.UpperLimitTempValue[0] = 35.5f;
             cusb.SetParameters(p, 0);
+            cusb.Download(SettingsPageTests.Logger("LogEt8TH"));
 
             Assert.True(loaded.TryTake(out USBParameters again, 20000));
             Assert.Equal(new[] { "参数设置成功" }, notes.ToArray());

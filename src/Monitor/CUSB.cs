@@ -39,6 +39,7 @@ namespace LanroVel.Monitor
 
         private bool canSetParameters;
         private USBParameters parameters;
+        private USBParameters setParParameters;
         private int setParModel = 0;
 
         private bool canDownload;
@@ -125,6 +126,7 @@ namespace LanroVel.Monitor
         }
         private void updateTime()
         {
+            Stopwatch tick = Stopwatch.StartNew();
             while (true)
             {
                 try
@@ -132,10 +134,11 @@ namespace LanroVel.Monitor
                     if (deviceConnected)
                     {
                         // The device clock starts from the time read at connect and is moved
-                        // forward here by one second per second while a device is connected, so it
-                        // never has to be read again.
-                        DeviceTime = DeviceTime.AddSeconds(1);
+                        // forward here by the time that passed since the last pass while a device
+                        // is connected, so it never has to be read again.
+                        DeviceTime = DeviceTime.Add(tick.Elapsed);
                     }
+                    tick.Restart();
                     Thread.Sleep(1000);
                 }
                 catch (Exception ex)
@@ -231,21 +234,22 @@ namespace LanroVel.Monitor
                 canSetParameters = false;
                 // After a successful write or quick format the device is always dropped, so the
                 // next pass reconnects and reloads the settings it now holds.
-                currCmd.SetParameter(parameters);
+                currCmd.SetParameter(setParParameters);
                 sw.Restart();
                 // Waits up to 10 seconds, checking every 50 ms, for the device to report success
                 // or failure; when neither comes in time it counts as a failure.
-                while (sw.Elapsed<TimeSpan.FromSeconds(10))
+                while (currCmd != null && sw.Elapsed<TimeSpan.FromSeconds(10))
                 {
                     if (currCmd.Error || currCmd.Flag) break;
                         testIsConnectionChanged();
                     Thread.Sleep(MONITOR_SLEEP_TIME);
                 }
-                if (currCmd.Error || !currCmd.Flag)
+                // A device dropped while waiting (currCmd cleared) counts as a failure too.
+                if (currCmd == null || currCmd.Error || !currCmd.Flag)
                 {
                     // A result of 2 adds a start time message and then still falls through to the
                     // general failure message.
-                    if (currCmd.setParResult == 2)
+                    if (currCmd != null && currCmd.setParResult == 2)
                     {
                         ENotify(ERROR, T._("启动时间错误，请进入配置页面修改定时启动时间"));
 
@@ -286,8 +290,8 @@ namespace LanroVel.Monitor
         }
         /// <summary>
         /// Jobs are only queued here; the monitor thread picks them up on its next pass, in the
-        /// order settings, download, stop, firmware. All jobs share one parameters field, so the
-        /// last one queued sets it.
+        /// order settings, download, stop, firmware. The settings job keeps its own parameters;
+        /// the other jobs share one parameters field, so the last one queued sets it.
         /// </summary>
         public void Download(USBParameters p)
         {
@@ -383,7 +387,7 @@ namespace LanroVel.Monitor
         }
         public void SetParameters(USBParameters p, int model)
         {
-            parameters = p;
+            setParParameters = p;
             canSetParameters = true;
             setParModel = model;
         }
@@ -394,7 +398,9 @@ namespace LanroVel.Monitor
                 if (!canSetStop) return;
                 currCmd.StopDeviceWork(parameters);
                 canSetStop = false;
-                // Polls with no delay and no time limit until the device reports success or error.
+                sw.Restart();
+                // Polls every 50 ms until the device reports success or error; no answer within 10
+                // seconds counts as an error.
                 while (true)
                 {
                     if (currCmd.Flag)
@@ -408,11 +414,12 @@ namespace LanroVel.Monitor
                         
                         break;
                     }
-                    else if (currCmd.Error)
+                    else if (currCmd.Error || sw.Elapsed > TimeSpan.FromSeconds(10))
                     {
                         ENotify(ERROR, T._("设备停止失败"));
                         break;
                     }
+                    Thread.Sleep(MONITOR_SLEEP_TIME);
                 }
             }
             catch (Exception)
