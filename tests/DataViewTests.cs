@@ -137,6 +137,27 @@ namespace Tests
             Assert.Equal(NPOI.HSSF.Util.HSSFColor.Green.Index, sheet.GetRow(2).GetCell(2).CellStyle.GetFont(workbook).Color);
         }
 
+        [Fact]
+        public void SpecialRecordsKeepTheirColoursAndColumns()
+        {
+            var p = ModelTests.Dataset(20f, -1002f, 21f, 22f);
+            p.RecordDT.Rows[2]["Pause"] = true;
+            var view = View(new List<Parameters> { p }, 0);
+
+            var reader = new PdfReader(Export(view, "rbtnPdf", ".pdf"));
+            string records = Encoding.GetEncoding("ISO-8859-1").GetString(reader.GetPageContent(reader.NumberOfPages));
+            Assert.Matches(@"1 0 0 rg\n\(08:10:00\)", records);
+            Assert.Matches(@"0\.5\d* 0\.5\d* 0\.5\d* rg\n\(08:20:00\)", records);
+
+            p.RecordDT.Rows[3]["Value1"] = DBNull.Value;
+            HSSFWorkbook workbook;
+            using (var stream = File.OpenRead(Export(view, "rbtnExcel", ".xls")))
+            {
+                workbook = new HSSFWorkbook(stream);
+            }
+            Assert.Equal(43.0, workbook.GetSheetAt(0).GetRow(4).GetCell(3).NumericCellValue);
+        }
+
         /// <summary>
         /// Clicks Sign with the FDA module on, answering the login dialog with the password given
         /// and the signing dialog with a meaning; returns the messages shown.

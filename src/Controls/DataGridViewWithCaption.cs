@@ -141,7 +141,7 @@ namespace LanroVel.Controls {
         }
         
         /// <summary>
-        /// Order matters: numeric formatting, then special codes, then limit colours, then pause
+        /// Order matters: numeric formatting, then special codes or else limit colours, then pause
         /// text, then the mark colour, so later steps override earlier ones. Any exception leaves
         /// the cell with its default formatting.
         /// </summary>
@@ -186,9 +186,9 @@ namespace LanroVel.Controls {
                         e.CellStyle.SelectionForeColor = Color.Red;
                     }
 
-                    // Limit colouring also runs for the special codes above, so a code below the
-                    // lower limit turns blue and replaces the gray or red set above.
-                    if (parameters is COMParameters ||
+                    // Limit colouring runs only for values, so a code keeps the gray or red set
+                    // above.
+                    else if (parameters is COMParameters ||
                         parameters.AlarmModeTempValue > 0)
                     {
                         if (dgv.Columns[e.ColumnIndex].Name.Equals("Value1"))

@@ -289,6 +289,8 @@ namespace LanroVel.Utils
                             if ((float)loggerPar.RecordDT.Rows[i + j + (copies) * (k - 1)]["Value1"] == -1002.0f)//低电压
                             {
                                 delayedText = "  " + T._("低电压");
+                                // A red copy, so the shared pause or mark font keeps its colour.
+                                fontDelayed = new Font(fontDelayed);
                                 fontDelayed.Color = BaseColor.Red;
                             }
                             #endregion
@@ -658,10 +660,10 @@ namespace LanroVel.Utils
         {
             HSSFRow hssfrow1 = hssfrow;
 
-            // If Value1 is DBNull and the record is not marked, these fresh styles are the ones
+            // If Value1 is DBNull and the record is not marked, the normal styles are the ones
             // applied.
-            HSSFCellStyle cellStyle = (HSSFCellStyle)new HSSFWorkbook().CreateCellStyle();
-            HSSFCellStyle cellTimeStyle = (HSSFCellStyle)new HSSFWorkbook().CreateCellStyle();
+            HSSFCellStyle cellStyle = cellStyleNormal;
+            HSSFCellStyle cellTimeStyle = dateStyleNormal;
             if (row["Value1"] is DBNull)
             { }
             else
@@ -797,7 +799,8 @@ namespace LanroVel.Utils
 
             else if (row["Value1"] is DBNull)
             {
-
+                // The sensor 1 cell stays empty, so the cells after it keep their columns.
+                excelColumnIndex++;
             }
             else
             {
@@ -858,15 +861,14 @@ namespace LanroVel.Utils
                     }
                     else
                     {
-                        // Here Value1 is cast directly, so unlike sensor 1 above, a DBNull Value1
-                        // reaching this point is not guarded.
-                        if ((float)row["Value1"] == -1001.0f)
+                        // Equals compares a DBNull Value1 as unequal, so its Value2 is written.
+                        if (row["Value1"].Equals(-1001.0f))
                         {
                             cell3.SetCellValue(T._("USB"));
                             cell3.CellStyle = cellStyle;
 
                         }
-                        else if ((float)row["Value1"] == Default.ErrorValueSoftware)
+                        else if (row["Value1"].Equals(Default.ErrorValueSoftware))
                         {
                             cell3.SetCellValue(T._("NC"));
                             cell3.CellStyle = cellStyle;

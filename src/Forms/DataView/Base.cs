@@ -406,7 +406,7 @@ namespace LanroVel.Forms.DataView
                 if (p.AlarmToneAllowAvailable)
                     dgvParameters.Rows[RowIndex.AlarmTone].Cells[col].Value = p.AlarmToneAllowDesc;
                 else
-                    dgvParameters.Rows[RowIndex.AlarmTone].Cells[col].Value = p.AlarmToneAllowDesc;
+                    dgvParameters.Rows[RowIndex.AlarmTone].Cells[col].Value = Default.NotApplicable;
                 
                 if (p.IntervalShortenedAvailable)
                     dgvParameters.Rows[RowIndex.IntervalShortened].Cells[col].Value = p.IntervalShortenedDesc;
