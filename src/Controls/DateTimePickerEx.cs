@@ -275,15 +275,14 @@ namespace LanroVel.Controls
 
         private void btnOk_Click(object sender, EventArgs e)
         {
-            this.syncDateTime();
-            this.closePicker();
+            if (this.syncDateTime()) this.closePicker();
         }
 
         /// <summary>
-        /// On empty or unparseable text the whole update is skipped and currDateTime keeps its
-        /// previous value.
+        /// On empty or unparseable text the whole update is skipped, currDateTime keeps its
+        /// previous value and a warning is shown; the result is then false.
         /// </summary>
-        private void syncDateTime()
+        private bool syncDateTime()
         {
             try
             {
@@ -298,9 +297,13 @@ namespace LanroVel.Controls
                                                  minute,
                                                  second);
                 this.updateDisplay();
+                return true;
             }
-            catch (Exception) { }
-            
+            catch (Exception)
+            {
+                Utils.Message.ShowWarning(T._("时间格式错误"));
+                return false;
+            }
         }
 
         private void txtHour_Click(object sender, EventArgs e)

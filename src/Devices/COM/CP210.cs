@@ -12,15 +12,21 @@ namespace LanroVel.Devices.COM
             {
                 using (var searcher = new ManagementObjectSearcher("select * from Win32_PnPEntity where Name like " + "'%(COM%'"))
                 {
-                    ManagementObjectCollection PnPDevCol = searcher.Get();
-                    foreach (ManagementObject container in PnPDevCol)
+                    using (ManagementObjectCollection PnPDevCol = searcher.Get())
                     {
-                        if (container.Properties["Name"].Value != null)
+                        foreach (ManagementObject container in PnPDevCol)
                         {
-                            String name = container.Properties["Name"].Value.ToString();
-                            if (name.Contains(iPortName) && name.Contains("CP210"))
+                            using (container)
                             {
-                                return true;
+                                if (container.Properties["Name"].Value != null)
+                                {
+                                    // The name ends with the port in brackets, e.g. "... (COM3)".
+                                    String name = container.Properties["Name"].Value.ToString();
+                                    if (name.Contains("(" + iPortName + ")") && name.Contains("CP210"))
+                                    {
+                                        return true;
+                                    }
+                                }
                             }
                         }
                     }
