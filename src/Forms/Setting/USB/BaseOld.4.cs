@@ -491,7 +491,7 @@ namespace LanroVel.Forms.Setting.USB
         {
             // Reads and decrypts a template file, then parses it. On any exception it returns
             // null.
-            USBParameters rcCfg = new USBParameters();
+            USBParameters rcCfg;
             ParameterTemplate pt = new ParameterTemplate();
 
             try
