@@ -33,7 +33,7 @@ namespace LanroVel.Forms.Setting.USB
             if (usbTemplate.StartModelValue == 2)
             {
                 refreshStartTimeText(usbTemplate.TimeZoneDesc);
-                dtpTimingStart.Value = Convert.ToDateTime(usbTemplate.TimingStart);
+                dtpTimingStart.Value = usbTemplate.TimingStart;
             }
             lcbxTempUnit.Text = Public.Sensor1Unit;
             lcbxAllowCycle.Text = usbTemplate.AllowCycleDesc;
@@ -82,7 +82,7 @@ namespace LanroVel.Forms.Setting.USB
 
             lcbxRepeatAlarm.SelectedIndex = usbTemplate.RepeatAlarmValue;
 
-            ludRepeatAlarmTime.Value = (decimal)usbTemplate.RepeatAlarmTimeValue;
+            ludRepeatAlarmTime.Value = usbTemplate.RepeatAlarmTimeValue;
 
             if (usbTemplate.AlarmModeTempValue == 0)
             {
@@ -250,13 +250,13 @@ namespace LanroVel.Forms.Setting.USB
 
             // Allows letters, digits, backspace (8), hyphen, comma, period and space. Every other
             // key is swallowed.
-            bool isConvert = ((e.KeyChar >= 'a' && e.KeyChar <= 'z') ||
+            bool isAllowedKey = ((e.KeyChar >= 'a' && e.KeyChar <= 'z') ||
                                 (e.KeyChar >= 'A' && e.KeyChar <= 'Z') ||
                                 (e.KeyChar >= '0' && e.KeyChar <= '9') ||
                                 e.KeyChar == 8 || e.KeyChar == '-' ||
                                 e.KeyChar == ',' || e.KeyChar == '.')
                                 || e.KeyChar == ' ';
-            if (isConvert)
+            if (isAllowedKey)
             {
                 e.Handled = false;
             }

@@ -150,7 +150,7 @@ namespace LanroVel.Forms.Setting.USB
             ludRepeatAlarmTime.CalibrationRangMin = 0;
             ludRepeatAlarmTime.CalibrationRangMax = 1440;
             ludRepeatAlarmTime.CalibrationIncrement = 1;
-            ludRepeatAlarmTime.Value = (decimal)p.RepeatAlarmTimeValue;
+            ludRepeatAlarmTime.Value = p.RepeatAlarmTimeValue;
             ludRepeatAlarmTime.SetDecimalPlaces(0);
 
             //加载具体的参数到界面

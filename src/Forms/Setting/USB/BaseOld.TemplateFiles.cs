@@ -239,17 +239,15 @@ namespace LanroVel.Forms.Setting.USB
                 {
                     // The file is the XML form of the parameters, passed through TextEncrypt with
                     // the key "ecfg". decodeEcfg must use the same key to read it back.
-                    string p1 = pt.CreateXML(p);
-
-                    string p2 = pt.TextEncrypt(p1, "ecfg");
+                    string text = pt.TextEncrypt(pt.CreateXML(p), "ecfg");
 
                     // CreateText overwrites an existing file at the chosen path.
-                    using (System.IO.StreamWriter vReportsw = System.IO.File.CreateText(sfd.FileName))
+                    using (System.IO.StreamWriter writer = System.IO.File.CreateText(sfd.FileName))
                     {
-                        vReportsw.Write(p2);
-                        vReportsw.Flush();
+                        writer.Write(text);
+                        writer.Flush();
 
-                        vReportsw.Close();
+                        writer.Close();
                     }
                     Message.ShowInfo(T._("导出成功"));
 
@@ -278,13 +276,13 @@ namespace LanroVel.Forms.Setting.USB
             ecfg.Template = true;
 
             //设备协议类型
-            ecfg.DeviceProtocolMode = (short)0;
+            ecfg.DeviceProtocolMode = 0;
             
             //设备名称
             ecfg.DeviceName = lboxDeviceName.Value;
 
             //记录模式
-            ecfg.IntervalType = rbtnInterval.Checked ? (short)1 : (short)0;
+            ecfg.IntervalType = rbtnInterval.Checked ? 1 : 0;
 
             //每次记录最小分秒
             ecfg.IntervalValue = intervalHMS1.Value;
@@ -392,21 +390,21 @@ namespace LanroVel.Forms.Setting.USB
 
 
             //温度上限报警选择状态
-            ecfg.TempAlarmUpperSelectState[2] = chkTempAlarmH3.Checked ? (short)1 : (short)0;
+            ecfg.TempAlarmUpperSelectState[2] = chkTempAlarmH3.Checked ? 1 : 0;
             // Upper temperature slots are indexed so that H1 is slot 0, H2 is slot 1, and H3 is
             // slot 2. The same order applies to limits, types, and delays below.
-            ecfg.TempAlarmUpperSelectState[1] = chkTempAlarmH2.Checked ? (short)1 : (short)0;
-            ecfg.TempAlarmUpperSelectState[0] = chkTempAlarmH1.Checked ? (short)1 : (short)0;
+            ecfg.TempAlarmUpperSelectState[1] = chkTempAlarmH2.Checked ? 1 : 0;
+            ecfg.TempAlarmUpperSelectState[0] = chkTempAlarmH1.Checked ? 1 : 0;
 
             //温度下限报警选择状态
-            ecfg.TempAlarmLowerSelectState[0] = chkTempAlarmL1.Checked ? (short)1 : (short)0;
+            ecfg.TempAlarmLowerSelectState[0] = chkTempAlarmL1.Checked ? 1 : 0;
             // Lower temperature slots follow L1 as slot 0 and L2 as slot 1.
-            ecfg.TempAlarmLowerSelectState[1] = chkTempAlarmL2.Checked ? (short)1 : (short)0;
+            ecfg.TempAlarmLowerSelectState[1] = chkTempAlarmL2.Checked ? 1 : 0;
 
             //湿度上限报警选择状态
-            ecfg.HumiAlarmUpperSelectState[0] = chkHumiAlarmH1.Checked ? (short)1 : (short)0;
+            ecfg.HumiAlarmUpperSelectState[0] = chkHumiAlarmH1.Checked ? 1 : 0;
             //湿度下限报警选择状态
-            ecfg.HumiAlarmLowerSelectState[0] = chkHumiAlarmL1.Checked ? (short)1 : (short)0;
+            ecfg.HumiAlarmLowerSelectState[0] = chkHumiAlarmL1.Checked ? 1 : 0;
 
             //温度上限报警界限值
             ecfg.UpperLimitTempValue[2] = Public.UpperTempTxtToSingle(txtTempAlarmValueH3, ecfg);
@@ -491,7 +489,6 @@ namespace LanroVel.Forms.Setting.USB
         {
             // Reads and decrypts a template file, then parses it. On any exception it returns
             // null.
-            USBParameters rcCfg;
             ParameterTemplate pt = new ParameterTemplate();
 
             try
@@ -499,19 +496,17 @@ namespace LanroVel.Forms.Setting.USB
                 // The file is read as gb2312 text. The encrypted content must round-trip through
                 // this encoding for TextDecrypt to succeed.
                 string str;
-                using (System.IO.StreamReader vReportsr = new System.IO.StreamReader(path, Encoding.GetEncoding("gb2312")))
+                using (System.IO.StreamReader reader = new System.IO.StreamReader(path, Encoding.GetEncoding("gb2312")))
                 {
                     // 读取文件中的所有文本并存储为一个字符串
-                    string a = vReportsr.ReadToEnd();
-                    char[] TemData = a.ToCharArray();
+                    string text = reader.ReadToEnd();
                     // The key "ecfg" must match the one used by exportClick.
-                    str = pt.TextDecrypt(TemData, "ecfg");
-                    vReportsr.Close();
+                    str = pt.TextDecrypt(text.ToCharArray(), "ecfg");
+                    reader.Close();
                 }
                 // Parsing failures inside newRcCfg are caught there, so a partly read object can
                 // come back from this call.
-                rcCfg = newRcCfg(str);
-                return rcCfg;
+                return newRcCfg(str);
             }
             catch (Exception)
             {
@@ -633,16 +628,15 @@ namespace LanroVel.Forms.Setting.USB
                 if (AlarmMode != null) { rcCfg.AlarmModeTempValue = Convert.ToInt32(AlarmMode.InnerText); }
 
                 //温度上限报警选择状态
-                System.Xml.XmlNode TempAlarmUpperSelectState1 = doc.SelectSingleNode("//TempAlarmUpperSelectState3");
-                // XML suffix 3 goes to slot 2, and suffix 1 goes to slot 0 further down. The
-                // variable names run the opposite way, but the element names decide the slot.
-                if (TempAlarmUpperSelectState1 != null) { rcCfg.TempAlarmUpperSelectState[2] = Convert.ToInt32(TempAlarmUpperSelectState1.InnerText); }
+                System.Xml.XmlNode TempAlarmUpperSelectState3 = doc.SelectSingleNode("//TempAlarmUpperSelectState3");
+                // XML suffix 3 goes to slot 2, and suffix 1 goes to slot 0 further down.
+                if (TempAlarmUpperSelectState3 != null) { rcCfg.TempAlarmUpperSelectState[2] = Convert.ToInt32(TempAlarmUpperSelectState3.InnerText); }
 
                 System.Xml.XmlNode TempAlarmUpperSelectState2 = doc.SelectSingleNode("//TempAlarmUpperSelectState2");
                 if (TempAlarmUpperSelectState2 != null) { rcCfg.TempAlarmUpperSelectState[1] = Convert.ToInt32(TempAlarmUpperSelectState2.InnerText); }
 
-                System.Xml.XmlNode TempAlarmUpperSelectState3 = doc.SelectSingleNode("//TempAlarmUpperSelectState1");
-                if (TempAlarmUpperSelectState3 != null) { rcCfg.TempAlarmUpperSelectState[0] = Convert.ToInt32(TempAlarmUpperSelectState3.InnerText); }
+                System.Xml.XmlNode TempAlarmUpperSelectState1 = doc.SelectSingleNode("//TempAlarmUpperSelectState1");
+                if (TempAlarmUpperSelectState1 != null) { rcCfg.TempAlarmUpperSelectState[0] = Convert.ToInt32(TempAlarmUpperSelectState1.InnerText); }
 
                 //温度下限报警选择状态
                 System.Xml.XmlNode TempAlarmLowerSelectState1 = doc.SelectSingleNode("//TempAlarmLowerSelectState1");
@@ -660,16 +654,15 @@ namespace LanroVel.Forms.Setting.USB
                 if (HumiAlarmLowerSelectState != null) { rcCfg.HumiAlarmLowerSelectState[0] = Convert.ToInt32(HumiAlarmLowerSelectState.InnerText); }
 
                 //温度上限报警界限值
-                System.Xml.XmlNode UpperLimitTemp1 = doc.SelectSingleNode("//UpperLimitTemp3");
-                // The same reversal as the select states applies here: UpperLimitTemp3 maps to
-                // slot 2 and UpperLimitTemp1 to slot 0.
-                if (UpperLimitTemp1 != null) { rcCfg.UpperLimitTempValue[2] = Convert.ToSingle(UpperLimitTemp1.InnerText); }
+                System.Xml.XmlNode UpperLimitTemp3 = doc.SelectSingleNode("//UpperLimitTemp3");
+                // UpperLimitTemp3 maps to slot 2 and UpperLimitTemp1 to slot 0.
+                if (UpperLimitTemp3 != null) { rcCfg.UpperLimitTempValue[2] = Convert.ToSingle(UpperLimitTemp3.InnerText); }
 
                 System.Xml.XmlNode UpperLimitTemp2 = doc.SelectSingleNode("//UpperLimitTemp2");
                 if (UpperLimitTemp2 != null) { rcCfg.UpperLimitTempValue[1] = Convert.ToSingle(UpperLimitTemp2.InnerText); }
 
-                System.Xml.XmlNode UpperLimitTemp3 = doc.SelectSingleNode("//UpperLimitTemp1");
-                if (UpperLimitTemp3 != null) { rcCfg.UpperLimitTempValue[0] = Convert.ToSingle(UpperLimitTemp3.InnerText); }
+                System.Xml.XmlNode UpperLimitTemp1 = doc.SelectSingleNode("//UpperLimitTemp1");
+                if (UpperLimitTemp1 != null) { rcCfg.UpperLimitTempValue[0] = Convert.ToSingle(UpperLimitTemp1.InnerText); }
 
                 //温度下限报警界限值
                 System.Xml.XmlNode LowerLimitTemp1 = doc.SelectSingleNode("//LowerLimitTemp1");

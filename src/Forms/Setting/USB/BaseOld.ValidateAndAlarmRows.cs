@@ -446,25 +446,25 @@ namespace LanroVel.Forms.Setting.USB
             }
             else if (rdbMultipleAlarm.Checked)
             {
-                int n1 = 0;
-                int n2 = 0;
+                int upperCount = 0;
+                int lowerCount = 0;
                 int n3 = 0;
-                int n4 = 0;
-                if (chkTempAlarmH1.Checked) n1++;
-                if (chkTempAlarmH2.Checked) n1++;
-                if (chkTempAlarmH3.Checked) n1++;
-                if (chkTempAlarmL1.Checked) n2++;
-                if (chkTempAlarmL2.Checked) n2++;
-                if (chkHumiAlarmH1.Checked) n4++;
-                if (chkHumiAlarmL1.Checked) n4++;
-                // Multiple mode needs at least one upper and one lower temperature limit. n1 and
-                // n2 tell AlarmLegitimacyTemp how many slots of each kind are in use.
-                if (n1 < 1 || n2 < 1)
+                int humiCount = 0;
+                if (chkTempAlarmH1.Checked) upperCount++;
+                if (chkTempAlarmH2.Checked) upperCount++;
+                if (chkTempAlarmH3.Checked) upperCount++;
+                if (chkTempAlarmL1.Checked) lowerCount++;
+                if (chkTempAlarmL2.Checked) lowerCount++;
+                if (chkHumiAlarmH1.Checked) humiCount++;
+                if (chkHumiAlarmL1.Checked) humiCount++;
+                // Multiple mode needs at least one upper and one lower temperature limit. upperCount and
+                // lowerCount tell AlarmLegitimacyTemp how many slots of each kind are in use.
+                if (upperCount < 1 || lowerCount < 1)
                 {
                     Message.ShowInfo(T._("报警值不可为空"));
                     return false;
                 }
-                if (!Parameters.AlarmLegitimacyTemp(Parameters.UpperLimitTempValue, Parameters.LowerLimitTempValue, n1, n2))
+                if (!Parameters.AlarmLegitimacyTemp(Parameters.UpperLimitTempValue, Parameters.LowerLimitTempValue, upperCount, lowerCount))
                 {
                     return false;
                 }
@@ -921,11 +921,11 @@ namespace LanroVel.Forms.Setting.USB
         /// </summary>
         private void txtPassword_KeyPress(object sender, KeyPressEventArgs e)
         {
-            bool isPwdLen = (e.KeyChar >= 97 && e.KeyChar <= 122 ||
+            bool isAllowedKey = (e.KeyChar >= 97 && e.KeyChar <= 122 ||
                              e.KeyChar >= 65 && e.KeyChar <= 90 ||
                              e.KeyChar >= 48 && e.KeyChar <= 57 ||
                              e.KeyChar == 8);
-            if (isPwdLen)
+            if (isAllowedKey)
             {
                 txtPassword.PasswordChar = '\0';
                 e.Handled = false;
@@ -950,8 +950,7 @@ namespace LanroVel.Forms.Setting.USB
         /// </summary>
         private void recordCycle()
         {
-            int v = GetIntervalByDays(cbxCycle.Text);
-            intervalHMS1.Value = v * 60;
+            intervalHMS1.Value = GetIntervalByDays(cbxCycle.Text) * 60;
 
             switch (cbxCycle.SelectedIndex)
             {

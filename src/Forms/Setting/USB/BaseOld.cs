@@ -129,8 +129,8 @@ namespace LanroVel.Forms.Setting.USB
             // The arithmetic is done in long so a large capacity times a large interval does not
             // overflow int; for example, an interval of 10 with a capacity of 32001 gives 10 ×
             // 32000 = 320000.
-            long milliseconds = interval * capacity;
-            this.lbCycel.Text = LanroVel.Consts.Public.TimeToString(milliseconds, false);
+            long seconds = interval * capacity;
+            this.lbCycel.Text = LanroVel.Consts.Public.TimeToString(seconds, false);
         }
 
         bool allowRefreshStartTime = false;
