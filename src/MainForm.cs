@@ -34,7 +34,7 @@ namespace LanroVel
         /// <summary>
         /// The settings of the attached logger, null when there is none.
         /// </summary>
-        private USBParameters logger;
+        private USBParameters loggerParameters;
 
         /// <summary>
         /// What Cancel stops: the download or the firmware update.
@@ -54,12 +54,12 @@ namespace LanroVel
             btnDownload = AddButton(T._("下载数据"), (s, e) =>
             {
                 Busy(cusb.DownloadCancel);
-                cusb.Download(logger);
+                cusb.Download(loggerParameters);
             });
             btnStop = AddButton(T._("停止记录"), (s, e) =>
             {
                 Busy(cusb.DownloadCancel);
-                cusb.SetStop(logger);
+                cusb.SetStop(loggerParameters);
             });
             btnFirmware = AddButton(T._("固件升级"), (s, e) => UpdateFirmware());
             AddButton(T._("数据查询"), (s, e) => ShowPage(new Forms.Query.Base()));
@@ -111,7 +111,7 @@ namespace LanroVel
 
         private void SetLogger(USBParameters p)
         {
-            logger = p;
+            loggerParameters = p;
             btnDownload.Enabled = btnStop.Enabled = btnFirmware.Enabled = p != null;
         }
 
@@ -197,7 +197,7 @@ namespace LanroVel
             {
                 if (ofd.ShowDialog() != DialogResult.OK) return;
                 Busy(cusb.CancelUpdateFirmware);
-                cusb.UpdateFirmware(logger, File.ReadAllBytes(ofd.FileName));
+                cusb.UpdateFirmware(loggerParameters, File.ReadAllBytes(ofd.FileName));
             }
         }
 

@@ -24,7 +24,7 @@ namespace LanroVel.Consts
         /// <summary>
         /// A time earlier than any record.
         /// </summary>
-        public static readonly DateTime ZeroDateTime1 = new DateTime(1970, 1, 1);
+        public static readonly DateTime ZeroDateTime = new DateTime(1970, 1, 1);
 
         /// <summary>
         /// Microsoft YaHei for Chinese, Arial for other languages.

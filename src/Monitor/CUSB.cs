@@ -40,7 +40,7 @@ namespace LanroVel.Monitor
         private bool canSetParameters;
         private USBParameters parameters;
         private USBParameters setParParameters;
-        private int setParModel = 0;
+        private int setParMode = 0;
 
         private bool canDownload;
 
@@ -110,8 +110,7 @@ namespace LanroVel.Monitor
                         }
                     }
                     
-                    var isConnectionChanged=testIsConnectionChanged();
-                    if (isConnectionChanged) continue;
+                    if (testIsConnectionChanged()) continue;
                     setParameters();
                     download(currCmd);
                     setStop();
@@ -187,8 +186,7 @@ namespace LanroVel.Monitor
         {
             try
             {
-                var flag = cmd.GetConnection();
-                if (flag)
+                if (cmd.GetConnection())
                 {
 
                     if (!deviceConnected)
@@ -256,7 +254,7 @@ namespace LanroVel.Monitor
                     }
                     // Mode 0 means writing settings; any other value is reported as a quick
                     // format.
-                    if (setParModel == 0)
+                    if (setParMode == 0)
                     {
                         ENotify(ERROR, T._("参数设置失败"));
 
@@ -272,7 +270,7 @@ namespace LanroVel.Monitor
                     // Waits 3 seconds before reporting success and disconnecting, because smaller
                     // models cannot take the next command any sooner.
                     Thread.Sleep(SET_PARAMETER_SLEEP_TIME);
-                    if (setParModel == 0)
+                    if (setParMode == 0)
                     {
                         ENotify(SUCCESS, T._("参数设置成功"));
 
@@ -385,11 +383,11 @@ namespace LanroVel.Monitor
                 ucmd.Error = true;
             }
         }
-        public void SetParameters(USBParameters p, int model)
+        public void SetParameters(USBParameters p, int mode)
         {
             setParParameters = p;
             canSetParameters = true;
-            setParModel = model;
+            setParMode = mode;
         }
         private void setStop()
         {

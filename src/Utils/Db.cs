@@ -225,7 +225,7 @@ CREATE TABLE IF NOT EXISTS signs (id INTEGER PRIMARY KEY AUTOINCREMENT, dataset_
             }
         }
 
-        private const string UserColumns = "SELECT username, fullname, admin, locked, password_set_at FROM users";
+        private const string SelectUsers = "SELECT username, fullname, admin, locked, password_set_at FROM users";
 
         private static User ReadUser(SQLiteDataReader r)
         {
@@ -266,13 +266,13 @@ CREATE TABLE IF NOT EXISTS signs (id INTEGER PRIMARY KEY AUTOINCREMENT, dataset_
 
         public User GetUser(string username)
         {
-            List<User> users = Query(UserColumns + " WHERE username = @p0", ReadUser, username);
+            List<User> users = Query(SelectUsers + " WHERE username = @p0", ReadUser, username);
             return users.Count > 0 ? users[0] : null;
         }
 
         public List<User> GetAllUsers()
         {
-            return Query(UserColumns + " ORDER BY username", ReadUser);
+            return Query(SelectUsers + " ORDER BY username", ReadUser);
         }
 
         public bool LockUser(string username)
