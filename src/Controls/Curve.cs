@@ -227,9 +227,9 @@ namespace LanroVel.Controls
                 float fy = plot.Bottom - plot.Height * s / (float)steps;
                 g.DrawLine(DottedLineYAxis ?? new Pen(Color.LightGray) { DashStyle = DashStyle.Dot }, plot.Left, fy, plot.Right, fy);
                 if (ShowTemperature)
-                    g.DrawString((MinTem + (MaxTem - MinTem) * s / steps).ToString("0.0"), font, Brushes.Black, 2, fy - 7);
+                    g.DrawString((MinTem + (MaxTem - MinTem) * s / steps).ToString(Default.OneDecimalPoint), font, Brushes.Black, 2, fy - 7);
                 if (ShowHumidity)
-                    g.DrawString((MinHum + (MaxHum - MinHum) * s / steps).ToString("0.0"), font, Brushes.Black, plot.Right + 4, fy - 7);
+                    g.DrawString((MinHum + (MaxHum - MinHum) * s / steps).ToString(Default.OneDecimalPoint), font, Brushes.Black, plot.Right + 4, fy - 7);
                 DateTime t = Dt_beginTime.AddSeconds(span * s / steps);
                 g.DrawString(t.ToString(DateFormat ?? "MM-dd") + " " + t.ToString(TimeFormat ?? "HH:mm"), font, Brushes.Black,
                     plot.Left + plot.Width * s / (float)steps - 35, plot.Bottom + 4);

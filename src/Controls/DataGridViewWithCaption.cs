@@ -46,7 +46,7 @@ namespace LanroVel.Controls {
             dgv.ReadOnly = true;
             // Without a second sensor the grid is narrowed by one humidity column: 370 - 60 = 310
             // pixels.
-            dgv.Width = parameters.Sensor2AlarmAviable ? COLUMNS_WIDTH : 370 - COLUMN_HUMI_WIDTH;
+            dgv.Width = parameters.Sensor2AlarmAviable ? COLUMNS_WIDTH : COLUMNS_WIDTH - COLUMN_HUMI_WIDTH;
             SetDataGridView();
             dgv.VisibleChanged += new System.EventHandler(visibleChanged);
 

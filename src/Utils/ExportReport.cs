@@ -32,32 +32,32 @@ namespace LanroVel.Utils
 		private PdfPTable DataTablePDF4Post(Font fontNormal, Font fontPause, Font fontUp, Font fontDown, Font fontMark, Font fontBatter, Parameters loggerPar)
         {
             // Only the date/time header cell depends on this flag. For Chinese it keeps the font
-            // passed in through tmp; otherwise it uses the Arial font.
+            // passed in through fontTimeHead; otherwise it uses the Arial font.
             bool isChinese = (T.CurrLang == "zh" || T.CurrLang == "zh-TW");
 
             //切换为适用于英文的字体（目前为中文字体）
-            Font tmp = fontNormal;
+            Font fontTimeHead = fontNormal;
 
             // Every incoming font is replaced by 5-point Arial, so the passed-in fonts matter only
-            // through tmp. Colours: normal is black, pause is gray, mark is green, and up and
-            // battery are red.
+            // through fontTimeHead. Colours: normal is black, pause is gray, mark is green, and up
+            // and battery are red.
             Font fontNormalEng = FontFactory.GetFont("Arial", 5, Font.NORMAL, BaseColor.Black);
             Font fontPauseEng = FontFactory.GetFont("Arial", 5, Font.NORMAL, BaseColor.Gray);
             Font fontMarkEng = FontFactory.GetFont("Arial", 5, Font.NORMAL, BaseColor.Green);
-            Font fontUpEng = FontFactory.GetFont("Arial", 5, Font.NORMAL, BaseColor.Blue);
+            Font fontDownEng = FontFactory.GetFont("Arial", 5, Font.NORMAL, BaseColor.Blue);
             Font fontBatterEng = FontFactory.GetFont("Arial", 5, Font.NORMAL, BaseColor.Red);
 
             fontNormal  = fontNormalEng;
             fontPause   = fontPauseEng;
-            // Above-limit records are drawn with the red font, and below-limit records (line 48)
+            // Above-limit records are drawn with the red font, and below-limit records
             // with the blue one.
             fontUp      = fontBatterEng;
-            fontDown    = fontUpEng;
+            fontDown    = fontDownEng;
             fontMark    = fontMarkEng;
             fontBatter  = fontBatterEng;
 
             if (!isChinese)
-                tmp = fontNormal;
+                fontTimeHead = fontNormal;
 
             // This is the font for the record currently being drawn. It is reassigned for every
             // record before any cell of that record is added.
@@ -149,7 +149,7 @@ namespace LanroVel.Utils
             {
                 if (i % DataTableColumn == 1)
                 {
-                    tableHeadCell = new PdfPCell(new Paragraph(tableHeadList[0], tmp));
+                    tableHeadCell = new PdfPCell(new Paragraph(tableHeadList[0], fontTimeHead));
                     tableHeadCell.Padding = 0.5f;
                     tableHeadCell.FixedHeight = 7.7f;
                     tableHeadCell.Border = PdfPCell.BOTTOM_BORDER | PdfPCell.LEFT_BORDER | PdfPCell.TOP_BORDER;

@@ -33,9 +33,9 @@ namespace LanroVel.Forms.DataView
         /// </summary>
         private DateTime startTime = DateTime.Now; // 数据中最早一条数据的时间
         /// <summary>
-        /// Starts at Default.ZeroDateTime1 so that any later last record replaces it.
+        /// Starts at Default.ZeroDateTime so that any later last record replaces it.
         /// </summary>
-        private DateTime endTime = Default.ZeroDateTime1; // 数据中最晚一条数据的时间
+        private DateTime endTime = Default.ZeroDateTime; // 数据中最晚一条数据的时间
 
         private Db db = Db.GetDb();
 
@@ -163,8 +163,7 @@ namespace LanroVel.Forms.DataView
             Cursor = Cursors.WaitCursor;
             Db db = Db.GetDb();
             // Only the first dataset is saved, even when several are loaded.
-            int result = db.SaveData(allParameters[0]);
-            if (result > 0)
+            if (db.SaveData(allParameters[0]) > 0)
             {
                 Message.ShowInfo(T._("存储数据成功"));
             }
@@ -460,14 +459,6 @@ namespace LanroVel.Forms.DataView
                 dgvParameters.Rows[RowIndex.DataSum].Cells[col].Value = p.RecordsNumberActual.ToString();
                 dgvParameters.Rows[RowIndex.ElapsedTime].Cells[col].Value = p.ElapsedTimeDesc;
 
-                if (p is COMParameters)
-                {
-                    p = p as COMParameters;
-                }
-                else if (p is USBParameters)
-                {
-                    p = p as USBParameters;
-                }
                 // UpperLimitTempDSC needs at least 3 entries and LowerLimitTempDSC at least 2. The
                 // rows are filled from the highest limit down, matching the row order H3, H2, H1,
                 // L1, L2. A shorter array throws, and the catch leaves the remaining cells empty.
@@ -547,8 +538,8 @@ namespace LanroVel.Forms.DataView
             // The times are formatted in a sortable layout for the DataTable filter expression.
             // Both ends are inclusive, for example "Time >= '2020-01-01 08:00:00' AND Time <=
             // '2020-01-01 18:00:00'".
-            string strStart = startTime.ToString("yyyy-MM-dd HH:mm:ss");
-            string strEnd = endTime.ToString("yyyy-MM-dd HH:mm:ss");
+            string strStart = startTime.ToString(Default.DateTimeFormat);
+            string strEnd = endTime.ToString(Default.DateTimeFormat);
             string filterStr = string.Format("Time >= '{0}' AND Time <= '{1}'", strStart, strEnd);
             // Earlier filtered copies are dropped, so each filter starts again from the full data
             // instead of narrowing the previous result.
