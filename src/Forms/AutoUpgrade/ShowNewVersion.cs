@@ -11,16 +11,16 @@ namespace LanroVel.Forms.AutoUpgrade
 {
     public partial class ShowNewVersion : Form
     {
-        private ServerUpdate su;
+        private ServerUpdate serverUpdate;
         private static string tempDir = Path.Combine(Environment.CurrentDirectory, "Temp");
         private static string setupFileSavePath = Path.Combine(tempDir, "setup.exe");
         private CDownloadSetupFileTask downloadTask;
 
-        public ShowNewVersion(ServerUpdate su)
+        public ShowNewVersion(ServerUpdate serverUpdate)
         {
             InitializeComponent();
 
-            this.su = su;
+            this.serverUpdate = serverUpdate;
             this.Init();
         }
 
@@ -36,7 +36,7 @@ namespace LanroVel.Forms.AutoUpgrade
         {
             this.LoadLang();
 
-            var changeLog = su.ChangeLog.Split('$');
+            var changeLog = serverUpdate.ChangeLog.Split('$');
 
             for (int i = 0; i < changeLog.Count(); i++)
             {
@@ -45,10 +45,10 @@ namespace LanroVel.Forms.AutoUpgrade
 
             this.txtChangeLog.Lines = changeLog;
 
-            string msg = su.AppName + " " + su.ReleaseVersion + "\r\n";
+            string msg = serverUpdate.AppName + " " + serverUpdate.ReleaseVersion + "\r\n";
             this.txtChangeLog.Text = msg + this.txtChangeLog.Text;
 
-            this.downloadTask = new CDownloadSetupFileTask(su.ReleaseUrl, setupFileSavePath);
+            this.downloadTask = new CDownloadSetupFileTask(serverUpdate.ReleaseUrl, setupFileSavePath);
             CDownloadSetupFileTask.EDownloadReportProgress += ReportProgress;
             CDownloadSetupFileTask.EDownloadReportCompleted += ReportCompleted;
         }
@@ -115,9 +115,7 @@ namespace LanroVel.Forms.AutoUpgrade
                 return;
             }
 
-            var result = Message.ShowQuestion(T._("下载完成, 是否安装？"));
-
-            if (result == DialogResult.No)
+            if (Message.ShowQuestion(T._("下载完成, 是否安装？")) == DialogResult.No)
             {
                 this.Close();
                 return;
@@ -139,16 +137,14 @@ namespace LanroVel.Forms.AutoUpgrade
 
         private void btnIgnore_Click(object sender, EventArgs e)
         {
-            string localFileName = Path.Combine(Environment.CurrentDirectory, "UpgradeFile", "Local.xml");
-
             try
             {
                 XmlDocument localDoc = new XmlDocument();
                 localDoc.XmlResolver = null;
-                localDoc.Load(localFileName);
+                localDoc.Load(ServerUpdate.LocalFile);
                 XmlNode ignoreVersionNode = localDoc.SelectSingleNode("LocalUpdate/IgnoreVersion");
-                ignoreVersionNode.InnerText = su.ReleaseVersion;
-                localDoc.Save(localFileName);
+                ignoreVersionNode.InnerText = serverUpdate.ReleaseVersion;
+                localDoc.Save(ServerUpdate.LocalFile);
 
                 this.Close();
             }

@@ -76,9 +76,7 @@ namespace LanroVel.Forms.FDA
 
             // The config key is the class name, "SecurityPolicy". SecurityPolicy_Load reads the
             // same key, so renaming the class would leave saved settings unread.
-            bool result = db.SaveConfig(this.GetType().Name, JsonConvert.SerializeObject(sp));
-     
-            if (result)
+            if (db.SaveConfig(this.GetType().Name, JsonConvert.SerializeObject(sp)))
             {
                 logger.Info(Actions.CHANGE_SECURITY_POLICY, T._("保存成功"));
 

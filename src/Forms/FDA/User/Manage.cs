@@ -84,7 +84,7 @@ namespace LanroVel.Forms.FDA.User
             // The list is reloaded only when the dialog raises EUserAdded.
             userForm.EUserAdded += new Action(refreshUsers);
 
-            var result = userForm.ShowDialog();
+            userForm.ShowDialog();
         }
 
         /// <summary>
@@ -148,7 +148,7 @@ namespace LanroVel.Forms.FDA.User
             // The edit form raises the same EUserAdded event to trigger a list refresh.
             editUserForm.EUserAdded += new Action(refreshUsers);
 
-            var result = editUserForm.ShowDialog();
+            editUserForm.ShowDialog();
         }
 
         private void doubleClick(Models.User user)
@@ -179,10 +179,8 @@ namespace LanroVel.Forms.FDA.User
 
             string username = dgvUsers.GetSelUser().Username;
 
-            var result = Message.ShowConfirm(T._("您确定要重置用户 {0} 的密码吗", username));
-
             // Only Cancel aborts; any other dialog result goes on to reset the password.
-            if (result == DialogResult.Cancel)
+            if (Message.ShowConfirm(T._("您确定要重置用户 {0} 的密码吗", username)) == DialogResult.Cancel)
             {
                 return;
             }
@@ -192,9 +190,7 @@ namespace LanroVel.Forms.FDA.User
             byte[] random = new byte[8];
             using (var rng = RandomNumberGenerator.Create()) rng.GetBytes(random);
             string password = new string(Array.ConvertAll(random, b => "ABCDEFGHJKLMNPQRSTUVWXYZ23456789"[b % 32]));
-            var rt = Db.GetDb().ResetUserPassword(username, password);
-
-            if (rt)
+            if (Db.GetDb().ResetUserPassword(username, password))
             {
                 Message.ShowInfo(T._("重置密码成功，新密码：{0}", password));
 
