@@ -48,7 +48,7 @@ namespace LanroVel.Forms.FDA.User
 
         private void btnCancel_Click(object sender, EventArgs e)
         {
-            closeForm();
+            Close();
         }
 
         private void button1_Click(object sender, EventArgs e)

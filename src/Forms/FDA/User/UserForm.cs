@@ -132,11 +132,6 @@ namespace LanroVel.Forms.FDA.User
         {
             EUserAdded?.Invoke();
             DialogResult = DialogResult.OK;
-            closeForm();
-        }
-
-        public void closeForm()
-        {
             Close();
         }
 
