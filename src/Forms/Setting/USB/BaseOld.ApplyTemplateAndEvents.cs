@@ -251,11 +251,11 @@ namespace LanroVel.Forms.Setting.USB
             // Allows letters, digits, backspace (8), hyphen, comma, period and space. Every other
             // key is swallowed.
             bool isAllowedKey = ((e.KeyChar >= 'a' && e.KeyChar <= 'z') ||
-                                (e.KeyChar >= 'A' && e.KeyChar <= 'Z') ||
-                                (e.KeyChar >= '0' && e.KeyChar <= '9') ||
-                                e.KeyChar == 8 || e.KeyChar == '-' ||
-                                e.KeyChar == ',' || e.KeyChar == '.')
-                                || e.KeyChar == ' ';
+                                   (e.KeyChar >= 'A' && e.KeyChar <= 'Z') ||
+                                   (e.KeyChar >= '0' && e.KeyChar <= '9') ||
+                                   e.KeyChar == 8 || e.KeyChar == '-' ||
+                                   e.KeyChar == ',' || e.KeyChar == '.')
+                                   || e.KeyChar == ' ';
             if (isAllowedKey)
             {
                 e.Handled = false;

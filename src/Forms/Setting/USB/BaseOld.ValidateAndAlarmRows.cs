@@ -457,8 +457,9 @@ namespace LanroVel.Forms.Setting.USB
                 if (chkTempAlarmL2.Checked) lowerCount++;
                 if (chkHumiAlarmH1.Checked) humiCount++;
                 if (chkHumiAlarmL1.Checked) humiCount++;
-                // Multiple mode needs at least one upper and one lower temperature limit. upperCount and
-                // lowerCount tell AlarmLegitimacyTemp how many slots of each kind are in use.
+                // Multiple mode needs at least one upper and one lower temperature limit.
+                // upperCount and lowerCount tell AlarmLegitimacyTemp how many slots of each kind
+                // are in use.
                 if (upperCount < 1 || lowerCount < 1)
                 {
                     Message.ShowInfo(T._("报警值不可为空"));
@@ -922,9 +923,9 @@ namespace LanroVel.Forms.Setting.USB
         private void txtPassword_KeyPress(object sender, KeyPressEventArgs e)
         {
             bool isAllowedKey = (e.KeyChar >= 97 && e.KeyChar <= 122 ||
-                             e.KeyChar >= 65 && e.KeyChar <= 90 ||
-                             e.KeyChar >= 48 && e.KeyChar <= 57 ||
-                             e.KeyChar == 8);
+                                 e.KeyChar >= 65 && e.KeyChar <= 90 ||
+                                 e.KeyChar >= 48 && e.KeyChar <= 57 ||
+                                 e.KeyChar == 8);
             if (isAllowedKey)
             {
                 txtPassword.PasswordChar = '\0';
